@@ -112,7 +112,7 @@ namespace BonfireSilksong
             _firstSave = true;
 
             // Load harmony patches
-            Harmony.CreateAndPatchAll(typeof(Bonfire).Assembly);
+            new Harmony(ModID).PatchAll(typeof(Bonfire).Assembly);
 
             // All three handlers are removed again in OnDestroy.
             SceneManager.sceneLoaded += OnSceneLoaded;

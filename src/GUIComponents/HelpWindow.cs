@@ -7,7 +7,7 @@
  * offset stack balanced.
  */
 using UnityEngine;
-using static BonfireSilksong.GUIComponents.GUIStyles;
+using static BonfireSilksong.GUIStyles;
 
 namespace BonfireSilksong.GUIComponents
 {

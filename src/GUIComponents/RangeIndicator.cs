@@ -113,11 +113,11 @@ namespace BonfireSilksong.GUIComponents
         /// An unknown name does nothing; calling again for a visible indicator restarts its 0.75 s
         /// timer.
         /// </summary>
-        public static void Display(string indicatorName, float radius, Color? circleColor, Color? discColor)
+        public static void Display(string indicatorName, float radius, Color? primaryColor = null, Color? secondaryColor = null)
         {
             // Look up the indicator by name and draw if found
             RangeIndicator indicator = _rangeIndicators.TryGetValue(indicatorName, out var found) ? found : null;
-            indicator?.Enable(radius, circleColor, discColor);
+            indicator?.Enable(radius, primaryColor, secondaryColor);
         }
 
         /// <summary>

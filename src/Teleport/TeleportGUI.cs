@@ -17,7 +17,6 @@ using System.Linq;
 using System.Reflection;
 using BonfireSilksong.GUIComponents;
 using BonfireSilksong.Leveling;
-using BonfireSilksong.Utility;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using static BonfireSilksong.Teleport.BenchTeleport;

@@ -8,7 +8,6 @@
 using System.Linq;
 using HutongGames.PlayMaker.Actions;
 using UnityEngine;
-using static Bonfire.Log;
 using static BonfireSilksong.Teleport.BenchTeleport;
 
 namespace BonfireSilksong.Teleport;
@@ -25,8 +24,8 @@ public static class TeleportPatch
         // Ordinary scene arrivals pass through untouched; only a pending bench teleport continues.
         if (!IsBenchTeleporting) return;
 
-        LogDebug("[TeleportPatch] Set spawn location");
-        LogDebug($" - gravity: {HeroController.instance.IsGravityApplied}");
+        Bonfire.Log.LogDebug("[TeleportPatch] Set spawn location");
+        Bonfire.Log.LogDebug($" - gravity: {HeroController.instance.IsGravityApplied}");
 
         // Find the marker used as respawn destination
         var respawnMarker = RespawnMarker.Markers.FirstOrDefault(r => r.gameObject != null
@@ -44,11 +43,11 @@ public static class TeleportPatch
             // Location".
             benchFsm?.SendEventSafe("OVERRIDE");
 
-            LogDebug("- Updated spawn location");
+            Bonfire.Log.LogDebug("- Updated spawn location");
         }
         else
         {
-            LogDebug("- Failed to update spawn location");
+            Bonfire.Log.LogDebug("- Failed to update spawn location");
         }
 
         // Handle hero logic and save the game as if we were using the bench
@@ -73,7 +72,7 @@ public static class TeleportPatch
         var scene  = instance.playerData.tempRespawnScene;
         var marker = instance.playerData.tempRespawnMarker;
         
-        LogDebug($"[TeleportPatch] EnterHero: scene={scene}, marker={marker}");
+        Bonfire.Log.LogDebug($"[TeleportPatch] EnterHero: scene={scene}, marker={marker}");
 
         // Objects in "DontDestroyOnLoad" persist across scenes, so they are excluded and only
         // markers of the loaded area count.
@@ -88,12 +87,12 @@ public static class TeleportPatch
             // Only the persistent name needs updating here, since tempRespawnMarker already holds
             // this marker.
             instance.playerData.respawnMarkerName = marker;
-            LogDebug("Destination marker exists.");
+            Bonfire.Log.LogDebug("Destination marker exists.");
         }
         else
         {
             // Marker missing, try bench or death marker
-            LogWarning("Marker missing, selecting fallback...");
+            Bonfire.Log.LogWarning("Marker missing, selecting fallback...");
             // Priority is any name containing "Bench", then the exact death marker, then the first
             // active candidate. With no candidates, found stays null and player data is left
             // unchanged.
@@ -107,7 +106,7 @@ public static class TeleportPatch
                 // on the fallback.
                 instance.playerData.tempRespawnMarker = found.name;
                 instance.playerData.respawnMarkerName = found.name;
-                LogDebug($"Fallback marker = {found.name}");
+                Bonfire.Log.LogDebug($"Fallback marker = {found.name}");
             }
         }
     }
