@@ -42,12 +42,11 @@ public class HealthManager : MonoBehaviour
     public void SetShellShards(int n) => shellShardDrops = n;
     [MethodImpl(MethodImplOptions.NoInlining)] private void Start() { }
     public void Hit(HitInstance hit) { if (!isDead) TakeDamage(hit); }
-    /// <summary>Nail hits deal the player's needle damage; every hit is scaled by its multiplier.</summary>
+    /// <summary>Every hit deals its damage scaled by its multiplier.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void TakeDamage(HitInstance hit)
     {
-        int damage = hit.IsNailDamage ? PlayerData.instance.nailDamage : hit.DamageDealt;
-        hp -= Mathf.RoundToInt(damage * hit.Multiplier);
+        hp -= Mathf.RoundToInt(hit.DamageDealt * hit.Multiplier);
         if (hp <= 0) Die();
     }
     /// <summary>Drops are collected at once: small 1, medium 5, large 15 rosaries each.</summary>
@@ -129,6 +128,7 @@ public class HeroController : MonoBehaviour
     private float attack_cooldown = 0.41f, attackDuration = 0.35f, quickeningTimeLeft, nailChargeTimer;
     private bool willThrowTool, queuedAutoThrowTool;
     private void Awake() { instance = this; proxyFSM = gameObject.AddComponent<PlayMakerFSM>(); proxyFSM.FsmName = "ProxyFSM"; }
+    [MethodImpl(MethodImplOptions.NoInlining)] private void Update() { }
     public bool IsPaused() => paused;
     public bool CanBind() => playerData.silk >= 9 && !cState.isBinding;
     public bool CanTakeDamage() => !cState.dead;
