@@ -20,9 +20,8 @@ namespace BonfireSilksong.Patches
                     .MatchStartForward(
                         new CodeMatch(OpCodes.Call, LevelingPatch.PlayerDataInstanceGetter),
                         new CodeMatch(OpCodes.Callvirt, LevelingPatch.PlayerDataNailDamageGetter))
-                    .Repeat(m => m.RemoveInstructions(2).Insert(
-                        new CodeInstruction(OpCodes.Ldarg_0),
-                        new CodeInstruction(OpCodes.Call, LevelingPatch.CustomNailDamageGetterDamageEnemies)))
+                    .Repeat(m => m.SetAndAdvance(OpCodes.Ldarg_0, null)
+                        .SetAndAdvance(OpCodes.Call, LevelingPatch.CustomNailDamageGetterDamageEnemies))
                     .InstructionEnumeration();
             }
         }

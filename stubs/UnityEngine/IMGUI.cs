@@ -149,7 +149,7 @@ namespace UnityEngine
             Rect screen = new Rect(local.x + ClipOrigin.x, local.y + ClipOrigin.y, local.width, local.height);
             _drawing.Add(new DrawnControl(kind, text ?? "", screen, enabled));
             if (!enabled || Event.current.type != EventType.MouseDown || kind == "Label") return false;
-            if (!screen.Contains(Input.mousePosition)) return false;
+            if (!screen.Contains(Input.GuiMouse)) return false;
             Input.ConsumeClick();
             return true;
         }

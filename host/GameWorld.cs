@@ -1,0 +1,84 @@
+// The game's part of the example host: the persistent game objects (game manager, hero, cameras,
+// inventory) and the content of the scenes it can load. Shared with the tests.
+using System.IO;
+using BepInEx;
+using BonfireSilksong;
+using HutongGames.PlayMaker;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+
+public static class GameWorld
+{
+    /// <summary>Does the loader's part: the plug-in's folder and config, then Bonfire on a GameObject.</summary>
+    public static Bonfire LoadPlugin(string configDir)
+    {
+        Paths.PluginPath = Path.GetDirectoryName(typeof(Bonfire).Assembly.Location);
+        Paths.ConfigPath = configDir;
+        Directory.CreateDirectory(configDir);
+        var loader = new GameObject("BepInEx_Manager");
+        Object.DontDestroyOnLoad(loader);
+        return loader.AddComponent<Bonfire>();
+    }
+
+    /// <summary>Does the game's part: player data, game manager, hero, cameras and scene content.</summary>
+    public static void Create(int rosaries = 2000)
+    {
+        PlayerData.instance = new PlayerData { geo = rosaries, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true };
+        var gmObject = Persistent("_GameManager");
+        var inventory = gmObject.AddComponent<PlayMakerFSM>();
+        inventory.FsmName = "Inventory Control";
+        inventory.Fsm.States.AddRange(new[] {
+            new FsmState { Name = "Closed", Transitions = new[] { new FsmTransition { EventName = "OPEN", ToState = "Opened" } } },
+            new FsmState { Name = "Opened", Transitions = new[] { new FsmTransition { EventName = "BACK", ToState = "Closed" } } } });
+        inventory.SetState("Closed");
+        var gm = gmObject.AddComponent<GameManager>();
+        gm.inventoryFSM = inventory;
+        gm.inputHandler = gmObject.AddComponent<InputHandler>();
+        gm.AudioManager = gmObject.AddComponent<AudioManager>();
+        var cams = Persistent("_GameCameras").AddComponent<GameCameras>();
+        GameCameras.instance = cams;
+        cams.silkSpool = cams.gameObject.AddComponent<SilkSpool>();
+        gm.gameCams = cams;
+        Persistent("Main Camera").tag = "MainCamera";
+        Persistent("Main Camera").AddComponent<Camera>();
+        var hero = Persistent("Hero_Hornet");
+        hero.tag = "Player";
+        hero.AddComponent<SpriteFlash>();
+        gm.hero_ctrl = hero.AddComponent<HeroController>();
+        foreach (var relic in new[] { "R Seal Chit", "R Weaver Record", "R Ancient Egg" })
+            new CollectableItemRelicType { name = relic };
+        SceneManager.SceneContent["Tut_01"] = () => { Bench("RestBench", new Vector3(0, 0, 0)); Enemy("Mossgrub", new Vector3(2, 0, 0)); };
+        SceneManager.SceneContent["Tut_03"] = () => Bench("RestBench", new Vector3(5, 0, 0));
+    }
+
+    private static GameObject Persistent(string name)
+    {
+        var go = GameObject.Find(name) ?? new GameObject(name);
+        Object.DontDestroyOnLoad(go);
+        return go;
+    }
+
+    /// <summary>A rest bench: a respawn marker with its "Bench Control" FSM.</summary>
+    public static RespawnMarker Bench(string name, Vector3 position)
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        var fsm = go.AddComponent<PlayMakerFSM>();
+        fsm.FsmName = "Bench Control";
+        fsm.Fsm.States.AddRange(new[] { new FsmState { Name = "Idle" }, new FsmState { Name = "Set Spawn Location" }, new FsmState { Name = "Inv Map Open" } });
+        return go.AddComponent<RespawnMarker>();
+    }
+
+    /// <summary>An enemy with 20 HP that drops 3 small and 1 medium rosary bead.</summary>
+    public static HealthManager Enemy(string name, Vector3 position)
+    {
+        var go = new GameObject(name);
+        go.transform.position = position;
+        go.AddComponent<BoxCollider2D>();
+        var hm = go.AddComponent<HealthManager>();
+        hm.hp = 20;
+        hm.SetGeoSmall(3);
+        hm.SetGeoMedium(1);
+        return hm;
+    }
+}
