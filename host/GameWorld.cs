@@ -23,7 +23,7 @@ public static class GameWorld
     /// <summary>Does the game's part: player data, game manager, hero, cameras and scene content.</summary>
     public static void Create(int rosaries = 2000)
     {
-        PlayerData.instance = new PlayerData { geo = rosaries, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true };
+        PlayerData.instance = new PlayerData { geo = rosaries, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true, hasPinBench = true, defeatedBellBeast = true };
         var gmObject = Persistent("_GameManager");
         var inventory = gmObject.AddComponent<PlayMakerFSM>();
         inventory.FsmName = "Inventory Control";
@@ -45,6 +45,18 @@ public static class GameWorld
         hero.tag = "Player";
         hero.AddComponent<SpriteFlash>();
         gm.hero_ctrl = hero.AddComponent<HeroController>();
+        gm.gameMap = Persistent("Game_Map_Hornet").AddComponent<GameMap>();
+        foreach (var (scene, area) in new[] { ("Tut_01", new Vector3(0, 0, 0)), ("Tut_03", new Vector3(3, 1, 0)) })
+        {
+            var mapScene = new GameObject(scene).AddComponent<GameMapScene>();
+            mapScene.transform.SetParent(gm.gameMap.transform);
+            var pin = new GameObject("Bench Pin");
+            pin.transform.SetParent(mapScene.transform);
+            pin.transform.localPosition = area;
+            pin.AddComponent<SpriteRenderer>().sprite = new Sprite { name = "pin_bench" };
+            pin.AddComponent<MapPin>();
+            SceneTeleportMap.Map[scene] = new SceneTeleportMap.SceneInfo { TransitionGates = { "right1" }, RespawnPoints = { "RestBench" } };
+        }
         foreach (var relic in new[] { "R Seal Chit", "R Weaver Record", "R Ancient Egg" })
             new CollectableItemRelicType { name = relic };
         SceneManager.SceneContent["Tut_01"] = () => { Bench("RestBench", new Vector3(0, 0, 0)); Enemy("Mossgrub", new Vector3(2, 0, 0)); };

@@ -75,7 +75,7 @@ static class Program
             case "labels": foreach (var c in GUI.Drawn.Where(c => c.Kind != "Label")) Console.WriteLine($"  [{c.Kind}] {c.Text}"); break;
             case "status":
                 var s = Bonfire.Instance.Status; var pd = PlayerData.instance;
-                Console.WriteLine($"rosaries {pd.geo}, health {pd.health}/{pd.CurrentMaxHealth}, silk {pd.silk}, STR {s.StrengthStat} DEX {s.DexterityStat} INT {s.IntelligenceStat} RES {s.ResilienceStat} WIS {s.WisdomStat} LCK {s.LuckStat} ART {s.ArtificeStat}");
+                Console.WriteLine($"scene {SceneManager.GetActiveScene().name} at {HeroController.instance.transform.position.x},{HeroController.instance.transform.position.y}, rosaries {pd.geo}, health {pd.health}/{pd.CurrentMaxHealth}, silk {pd.silk}, STR {s.StrengthStat} DEX {s.DexterityStat} INT {s.IntelligenceStat} RES {s.ResilienceStat} WIS {s.WisdomStat} LCK {s.LuckStat} ART {s.ArtificeStat}");
                 break;
             default: Console.WriteLine($"unknown command '{line}'"); break;
         }
