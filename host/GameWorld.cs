@@ -57,6 +57,8 @@ public static class GameWorld
             pin.AddComponent<MapPin>();
             SceneTeleportMap.Map[scene] = new SceneTeleportMap.SceneInfo { TransitionGates = { "right1" }, RespawnPoints = { "RestBench" } };
         }
+        foreach (var crest in new[] { "Hunter_v3", "Wanderer", "Reaper", "Warrior", "Witch", "Toolmaster", "Spell" })
+            new ToolCrest { name = crest, IsUnlocked = crest == "Hunter_v3", Slots = new ToolCrest.SlotInfo[] { new() { IsLocked = true }, new() } };
         foreach (var relic in new[] { "R Seal Chit", "R Weaver Record", "R Ancient Egg" })
             new CollectableItemRelicType { name = relic };
         SceneManager.SceneContent["Tut_01"] = () => { Bench("RestBench", new Vector3(0, 0, 0)); Enemy("Mossgrub", new Vector3(2, 0, 0)); };

@@ -22,7 +22,7 @@ public static class Game
             GameWorld.Create();
             _plugin = GameWorld.LoadPlugin(ConfigDir);
         }
-        PlayerData.instance = new PlayerData { geo = 2000, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true };
+        PlayerData.instance = new PlayerData { geo = 2000, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true, hasPinBench = true, defeatedBellBeast = true };
         Bonfire.Instance.Status = new PlayerStatus();
         SceneManager.LoadScene("Tut_01");
         EngineLoop.Frame();

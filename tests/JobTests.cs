@@ -1,6 +1,7 @@
 // One test per job of the plug-in, through Bonfire started the way the loader starts it, plus the
 // rules and branches those jobs rest on.
 using System.IO;
+using System.Linq;
 using BonfireSilksong;
 using BonfireSilksong.Leveling;
 using BonfireSilksong.Settings;
@@ -179,7 +180,8 @@ public class SettingsTests
     public void CrestChapel_VisitAndUnlockedCrest_KeepTheDoorOpen()
     {
         Game.Start();
-        var crest = new ToolCrest { name = "Reaper" };
+        var crest = Resources.FindObjectsOfTypeAll<ToolCrest>().First(c => c.name == "Reaper");
+        crest.IsUnlocked = false;
         var door = new PlayerDataBoolTest { boolName = new FsmString { Value = "hasNeedolin" } };
         door.Fsm = new Fsm { States = { new FsmState { Name = "Test", Transitions = new[] { new FsmTransition { EventName = "FALSE", ToState = "Shut" } } }, new FsmState { Name = "Shut" } } };
         SceneManager.LoadScene("Chapel_Reaper");
@@ -193,6 +195,5 @@ public class SettingsTests
         Assert.Equal("Test", door.Fsm.ActiveState.Name);
         SceneManager.LoadScene("Tut_01");
         Assert.False(SettingsPatch.CheckIfCrestChapelDoorOpen(door));
-        Object.Destroy(crest);
     }
 }

@@ -1,0 +1,106 @@
+// The settings window, fast travel and the debug keys, driven through the plug-in's own IMGUI.
+using System.Linq;
+using BonfireSilksong;
+using BonfireSilksong.Settings;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class SettingsWindowTests
+{
+    [Fact]
+    public void Toggles_ChangeTheStatus()
+    {
+        Game.Start();
+        Game.SitAtBench();
+        Assert.True(Game.Click("Settings"));
+        Assert.True(Game.Click("Easier Sprintmaster races"));
+        Assert.True(Bonfire.Instance.Status.EasierSprintmasterRaces);
+        Assert.True(Game.Click("Show damage overlay"));
+        Assert.True(Bonfire.Instance.Status.ShowDamageOverlay);
+    }
+
+    [Fact]
+    public void CrestUnlock_ConfirmUnlocksTheCrest_CloseLeavesTheRest()
+    {
+        Game.Start();
+        var witch = Resources.FindObjectsOfTypeAll<ToolCrest>().First(c => c.name == "Witch");
+        Game.SitAtBench();
+        Game.Click("Settings");
+        Assert.True(Game.Click("Unlock crests"));
+        Assert.True(Game.Click("Witch"));
+        Assert.True(witch.IsUnlocked);
+        Assert.True(Game.Click("Close"));
+        Assert.False(SettingsGUI.PendingCrestUnlock);
+    }
+}
+
+public class FastTravelTests
+{
+    [Fact]
+    public void PickBench_ConfirmTravels_ToItsMarker()
+    {
+        Game.Start();
+        Game.SitAtBench();
+        Game.Frames(400);
+        Assert.True(Game.Click("Fast Travel"));
+        Game.Frames(3);
+        Assert.True(Game.Click("Ruined Chapel"));
+        Assert.True(Game.Click("Travel"));
+        Game.Frames(80);
+        Assert.Equal("Tut_03", SceneManager.GetActiveScene().name);
+        Assert.Equal(5f, HeroController.instance.transform.position.x);
+        Assert.Equal("RestBench", PlayerData.instance.respawnMarkerName);
+    }
+
+    [Fact]
+    public void Close_LeavesWithoutTravel()
+    {
+        Game.Start();
+        Game.SitAtBench();
+        Game.Frames(400);
+        Game.Click("Fast Travel");
+        Game.Frames(3);
+        Assert.True(Game.Click("Close"));
+        Game.Frames(30);
+        Assert.Equal("Tut_01", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void MissingMarker_FallsBackToABench()
+    {
+        Game.Start();
+        PlayerData.instance.tempRespawnScene = "Tut_03";
+        PlayerData.instance.tempRespawnMarker = "Gone";
+        Bonfire.Instance.Status.DebugTeleport = true;
+        BonfireSilksong.Teleport.BenchTeleport.TeleportToBench();
+        Assert.Equal("RestBench", PlayerData.instance.respawnMarkerName);
+    }
+}
+
+public class DebugKeyTests
+{
+    [Fact]
+    public void CtrlF2_TeleportsToTut03_OnlyWithDebugTeleport()
+    {
+        Game.Start();
+        Game.Press(KeyCode.LeftControl, KeyCode.F2);
+        Assert.Equal("Tut_01", SceneManager.GetActiveScene().name);
+        Bonfire.Instance.Status.DebugTeleport = true;
+        Game.Press(KeyCode.LeftControl, KeyCode.F2);
+        Assert.Equal("Tut_03", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void CtrlF3_ShowsTheLogOverlay_OnlyWithDebugLogs()
+    {
+        Game.Start();
+        Game.Press(KeyCode.LeftControl, KeyCode.F3);
+        Assert.False(BonfireGUI.GUILogger.DisplayLogs);
+        Bonfire.Instance.Status.DebugLogs = true;
+        Game.Press(KeyCode.LeftControl, KeyCode.F3);
+        Assert.True(BonfireGUI.GUILogger.DisplayLogs);
+        Game.Press(KeyCode.LeftControl, KeyCode.F3);
+        Assert.False(BonfireGUI.GUILogger.DisplayLogs);
+    }
+}
