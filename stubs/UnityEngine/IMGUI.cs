@@ -148,7 +148,7 @@ namespace UnityEngine
         {
             Rect screen = new Rect(local.x + ClipOrigin.x, local.y + ClipOrigin.y, local.width, local.height);
             _drawing.Add(new DrawnControl(kind, text ?? "", screen, enabled));
-            if (!enabled || Event.current.type != EventType.MouseDown || kind == "Label") return false;
+            if (!enabled || Event.current.type != EventType.MouseDown || kind is "Label" or "Texture") return false;
             if (!screen.Contains(Input.GuiMouse)) return false;
             Input.ConsumeClick();
             return true;
@@ -188,7 +188,7 @@ namespace UnityEngine
             while (_frames.Count > 1 && !_frames.Pop().Clip) { }
         }
 
-        public static void DrawTexture(Rect position, Texture image) { }
+        public static void DrawTexture(Rect position, Texture image) => Control("Texture", image?.name, position);
         public static void Label(Rect position, string text) => Control("Label", text, position);
         public static void Label(Rect position, string text, GUIStyle style) => Control("Label", text, position);
         public static bool Button(Rect position, string text) => Control("Button", text, position);
