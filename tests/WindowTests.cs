@@ -104,3 +104,31 @@ public class DebugKeyTests
         Assert.False(BonfireGUI.GUILogger.DisplayLogs);
     }
 }
+
+public class OverlayTests
+{
+    [Fact]
+    public void EnemyHpBar_ShowsNumbers_AfterAHit_AndNothingWhenOff()
+    {
+        Game.Start();
+        var grub = Game.Enemy("Mossgrub");
+        Bonfire.Instance.Status.EnemyHealthBarsEnabled = false;
+        Game.Strike(grub);
+        Game.Frames();
+        Assert.DoesNotContain(GUI.Drawn, c => c.Kind == "Texture");
+        Bonfire.Instance.Status.EnemyHealthBarsEnabled = true;
+        Bonfire.Instance.Status.EnemyHpDisplayNumbers = true;
+        Game.Frames();
+        Assert.Contains(GUI.Drawn, c => c.Text == $"{grub.hp} / 20");
+    }
+
+    [Fact]
+    public void DamageOverlay_ShowsTheLastHit()
+    {
+        Game.Start();
+        Bonfire.Instance.Status.ShowDamageOverlay = true;
+        int dealt = Game.Strike(Game.Enemy("Mossgrub"));
+        Game.Frames();
+        Assert.Contains(GUI.Drawn, c => c.Text == $"  Modded: {dealt}");
+    }
+}
