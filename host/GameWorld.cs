@@ -1,6 +1,7 @@
 // The game's part of the example host: the persistent game objects (game manager, hero, cameras,
 // inventory) and the content of the scenes it can load. Shared with the tests.
 using System.IO;
+using System.Reflection;
 using BepInEx;
 using BonfireSilksong;
 using HutongGames.PlayMaker;
@@ -45,6 +46,13 @@ public static class GameWorld
         hero.tag = "Player";
         hero.AddComponent<SpriteFlash>();
         gm.hero_ctrl = hero.AddComponent<HeroController>();
+        gm.hero_ctrl.takeHitBlackHealthNullifyPrefab = Prefab("Hit Nullify Effect");
+        gm.hero_ctrl.luckyDiceShieldEffectPrefab = Prefab("Lucky Dice Shield Effect");
+        gm.hero_ctrl.takeHitDoubleBlackThreadEffectPrefab = Prefab("Double Black Thread Effect");
+        var cogfly = Prefab("Cogfly");
+        cogfly.AddComponent<ClockworkHatchling>();
+        var flier = new ToolItemBasic { name = "Cogwork Flier", Type = ToolItemType.Blue };
+        ((ToolItem.UsageOptions)typeof(ToolItemBasic).GetField("usageOptions", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(flier)).ThrowPrefab = cogfly;
         gm.gameMap = Persistent("Game_Map_Hornet").AddComponent<GameMap>();
         foreach (var (scene, area) in new[] { ("Tut_01", new Vector3(0, 0, 0)), ("Tut_03", new Vector3(3, 1, 0)) })
         {
@@ -63,6 +71,14 @@ public static class GameWorld
             new CollectableItemRelicType { name = relic };
         SceneManager.SceneContent["Tut_01"] = () => { Bench("RestBench", new Vector3(0, 0, 0)); Enemy("Mossgrub", new Vector3(2, 0, 0)); };
         SceneManager.SceneContent["Tut_03"] = () => Bench("RestBench", new Vector3(5, 0, 0));
+    }
+
+    /// <summary>A prefab: kept across scenes and inactive until spawned.</summary>
+    private static GameObject Prefab(string name)
+    {
+        var go = Persistent(name);
+        go.SetActive(false);
+        return go;
     }
 
     private static GameObject Persistent(string name)

@@ -149,6 +149,21 @@ public class CombatTests
     }
 
     [Fact]
+    public void CogflyWarriors_SpawnWithWisdom15_AndGoWhenTurnedOff()
+    {
+        Game.Start();
+        Bonfire.Instance.Status.CogflyWarriorEnabled = true;
+        Game.Frames();
+        Assert.Empty(Object.FindObjectsByType<ClockworkHatchling>(FindObjectsSortMode.None));
+        Bonfire.Instance.Status.WisdomStat = 15;
+        Game.Frames();
+        Assert.Single(Object.FindObjectsByType<ClockworkHatchling>(FindObjectsSortMode.None));
+        Bonfire.Instance.Status.CogflyWarriorEnabled = false;
+        Game.Frames();
+        Assert.Empty(Object.FindObjectsByType<ClockworkHatchling>(FindObjectsSortMode.None));
+    }
+
+    [Fact]
     public void FleaChampions_UseLowerLimitsOnlyWithTheSetting()
     {
         Game.Start();

@@ -355,6 +355,7 @@ namespace BonfireSilksong.Leveling
 
             // Check luck stat crit chance for any attack
             LuckStat.CheckIfCrit(hit);
+            LuckStat.PlayCritVisualOnEnemyHit(hm.gameObject);
             // Crit is rolled once per hit before any branch and stays set until the reset near the
             // end, so every branch, the Thread Storm cast and the crit heal all see the same
             // result.

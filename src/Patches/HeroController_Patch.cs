@@ -1,7 +1,8 @@
 /*
- * Harmony hooks on HeroController: each frame the enemy health tables, silk regeneration and the
- * Needolin timer advance; a hit on the hero first rolls a block and afterwards runs the reflect
- * logic; a finished scene entry completes a pending bench teleport.
+ * Harmony hooks on HeroController: each frame the enemy health tables, silk regeneration, the
+ * Needolin timer and the summons (Silk Nails, Cogfly Warriors, Weaver Aura) advance; a hit on the
+ * hero first rolls a block and afterwards runs the reflect logic; a finished scene entry completes a
+ * pending bench teleport.
  */
 using BonfireSilksong.Leveling;
 using BonfireSilksong.Teleport;
@@ -20,6 +21,9 @@ namespace BonfireSilksong.Patches
                 EnemyHealth.UpdateHealthValues(Time.deltaTime);
                 GlobalStat.CheckSilkRegen(Time.deltaTime);
                 LevelingPatch.CheckNeedolinState(Time.deltaTime);
+                WisdomStat.CheckSilkNails(Time.deltaTime);
+                WisdomStat.CheckCogflyWarriorState();
+                IntelligenceStat.CheckWeaverAura(Time.deltaTime);
             }
         }
 
