@@ -1,6 +1,7 @@
 // The settings window, fast travel and the debug keys, driven through the plug-in's own IMGUI.
 using System.Linq;
 using BonfireSilksong;
+using BonfireSilksong.GUIComponents;
 using BonfireSilksong.Settings;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -120,6 +121,45 @@ public class OverlayTests
         Bonfire.Instance.Status.EnemyHpDisplayNumbers = true;
         Game.Frames();
         Assert.Contains(GUI.Drawn, c => c.Text == $"{grub.hp} / 20");
+    }
+
+    [Fact]
+    public void ReflectHit_DrawsTheRangeCircle_UntilTheNextScene()
+    {
+        Game.Start();
+        Bonfire.Instance.Status.ResilienceStat = 1;
+        Bonfire.Instance.Status.BlueMaskState = (int)BonfireSilksong.Leveling.BlueState.REFLECT;
+        var hero = HeroController.instance;
+        hero.TakeDamage(Game.Enemy("Mossgrub").gameObject, GlobalEnums.HazardType.ENEMY);
+        var circle = hero.GetComponentsInChildren<LineRenderer>().Single(l => l.enabled);
+        Assert.Equal(128, circle.positionCount);
+        SceneManager.LoadScene("Tut_03");
+        Game.Frames(1);
+        Assert.False(circle.enabled);
+    }
+
+    [Fact]
+    public void GamepadCursor_MovesWithTheStick_AndPressesTheButtonUnderIt()
+    {
+        Game.Start();
+        var input = GameManager.instance.inputHandler;
+        input.gameController.IsAttached = true;
+        try
+        {
+            Game.SitAtBench();
+            Assert.False(Cursor.visible);
+            Assert.Contains(GUI.Drawn, c => c.Kind == "Texture" && c.ScreenRect.Contains(CustomCursor.Position));
+            var start = CustomCursor.Position;
+            input.inputActions.ActiveDevice.RightStickX.Value = 1f;
+            Game.Frames(1);
+            input.inputActions.ActiveDevice.RightStickX.Value = 0f;
+            Assert.True(CustomCursor.Position.x > start.x);
+            CustomCursor.Position = GUI.Drawn.First(c => c.Text.Trim().StartsWith("Settings")).ScreenRect.center;
+            input.inputActions.Jump.Press();
+            Game.Frames(1);
+            Assert.True(SettingsGUI.PendingSettingsWindow);
+        }
+        finally { input.gameController.IsAttached = false; }
     }
 
     [Fact]

@@ -7,8 +7,8 @@ namespace InControl
         public bool Enabled = true, IsPressed;
         private int _pressedFrame = -1;
         public bool WasPressed => _pressedFrame == UnityEngine.Time.frameCount;
-        /// <summary>Presses the action during the current frame.</summary>
-        public void Press() => _pressedFrame = UnityEngine.Time.frameCount;
+        /// <summary>Presses the action during the next frame, as Input.Press does for keys.</summary>
+        public void Press() => _pressedFrame = UnityEngine.Time.frameCount + 1;
     }
     public class InputControl { public float Value; public bool IsPressed; }
     public class InputDevice
