@@ -163,6 +163,20 @@ public class OverlayTests
     }
 
     [Fact]
+    public void ClosingTheInventoryAtABench_RefreshesBlueHealth()
+    {
+        Game.Start();
+        Bonfire.Instance.Status.ResilienceStat = 10;
+        Game.SitAtBench();
+        PlayerData.instance.isInventoryOpen = true;
+        Game.Frames();
+        Assert.Equal(0, PlayerData.instance.healthBlue);
+        PlayerData.instance.isInventoryOpen = false;
+        Game.Frames(60);
+        Assert.Equal(BonfireSilksong.Leveling.ResilienceStat.BlueMasks(10), PlayerData.instance.healthBlue);
+    }
+
+    [Fact]
     public void DamageOverlay_ShowsTheLastHit()
     {
         Game.Start();
