@@ -69,6 +69,7 @@ public static class GameWorld
             new ToolCrest { name = crest, IsUnlocked = crest == "Hunter_v3", Slots = new ToolCrest.SlotInfo[] { new() { IsLocked = true }, new() } };
         foreach (var relic in new[] { "R Seal Chit", "R Weaver Record", "R Ancient Egg" })
             new CollectableItemRelicType { name = relic };
+        new CollectableItem { name = "Silk Grub", CollectedAmount = 1 };
         SceneManager.SceneContent["Tut_01"] = () => { Bench("RestBench", new Vector3(0, 0, 0)); Enemy("Mossgrub", new Vector3(2, 0, 0)); };
         SceneManager.SceneContent["Tut_03"] = () => Bench("RestBench", new Vector3(5, 0, 0));
     }

@@ -82,6 +82,25 @@ public class LevelingTests
     }
 
     [Fact]
+    public void Respec_RefundsAndZeroes_ThenCostsASilkGrub()
+    {
+        Game.Start();
+        var grub = Resources.FindObjectsOfTypeAll<CollectableItem>().First(i => i.name == "Silk Grub");
+        grub.CollectedAmount = 0;
+        Game.SitAtBench();
+        Game.Click("Strength");
+        Game.Click("Apply");
+        Assert.True(Game.Click("Respec"));
+        Assert.Equal(0, Bonfire.Instance.Status.StrengthStat);
+        Assert.Equal(2000, PlayerData.instance.geo);
+        Assert.Equal(1, Bonfire.Instance.Status.RespecCost);
+        Game.Click("Strength");
+        Game.Click("Apply");
+        Game.Click("Respec");
+        Assert.Equal(1, Bonfire.Instance.Status.StrengthStat);
+    }
+
+    [Fact]
     public void LevelCost_GrowsWithEachLevel()
     {
         Assert.Equal(50, LevelingSystem.GetLevelUpRosaryRequirement(0));
