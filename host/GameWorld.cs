@@ -24,7 +24,7 @@ public static class GameWorld
     /// <summary>Does the game's part: player data, game manager, hero, cameras and scene content.</summary>
     public static void Create(int rosaries = 2000)
     {
-        PlayerData.instance = new PlayerData { geo = rosaries, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true, hasPinBench = true, defeatedBellBeast = true };
+        PlayerData.instance = new PlayerData { geo = rosaries, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true, hasPinBench = true, defeatedBellBeast = true, BelltownHouseUnlocked = true, BelltownHouseVisited = true };
         var gmObject = Persistent("_GameManager");
         var inventory = gmObject.AddComponent<PlayMakerFSM>();
         inventory.FsmName = "Inventory Control";
@@ -72,6 +72,7 @@ public static class GameWorld
         new CollectableItem { name = "Silk Grub", CollectedAmount = 1 };
         SceneManager.SceneContent["Tut_01"] = () => { Bench("RestBench", new Vector3(0, 0, 0)); Enemy("Mossgrub", new Vector3(2, 0, 0)); };
         SceneManager.SceneContent["Tut_03"] = () => Bench("RestBench", new Vector3(5, 0, 0));
+        SceneManager.SceneContent["Belltown_Room_Spare"] = () => Bench("RestBench", new Vector3(8, 0, 0));
     }
 
     /// <summary>A prefab: kept across scenes and inactive until spawned.</summary>

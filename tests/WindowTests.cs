@@ -55,6 +55,25 @@ public class FastTravelTests
     }
 
     [Fact]
+    public void SpecialPlace_ListedOnceUnlocked_NamedByStyle_AndTravelledTo()
+    {
+        Game.Start();
+        Game.SitAtBench();
+        Game.Frames(400);
+        Game.Click("Fast Travel");
+        Game.Frames(3);
+        Assert.False(Game.Click("Bellhome"));
+        PlayerData.instance.BelltownHouseUnlocked = PlayerData.instance.BelltownHouseVisited = true;
+        Game.Frames();
+        Assert.True(Game.Click("Bellhome ★"));
+        Assert.True(Game.Click("Style"));
+        Assert.True(Game.Click("Belltown_Room_Spare ★"));
+        Assert.True(Game.Click("Travel"));
+        Game.Frames(80);
+        Assert.Equal("Belltown_Room_Spare", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
     public void Close_LeavesWithoutTravel()
     {
         Game.Start();
