@@ -72,7 +72,7 @@ static class Program
                 Console.WriteLine($"{arg}: hp {before} -> {enemy.hp}{(enemy.isDead ? " (dead)" : "")}, rosaries {PlayerData.instance.geo}");
                 break;
             case "scene": SceneManager.LoadScene(arg); EngineLoop.Frame(); break;
-            case "labels": foreach (var c in GUI.Drawn.Where(c => c.Kind != "Label")) Console.WriteLine($"  [{c.Kind}] {c.Text}"); break;
+            case "labels": foreach (var c in GUI.Drawn) Console.WriteLine($"  [{c.Kind}] {c.Text}"); break;
             case "status":
                 var s = Bonfire.Instance.Status; var pd = PlayerData.instance;
                 Console.WriteLine($"scene {SceneManager.GetActiveScene().name} at {HeroController.instance.transform.position.x},{HeroController.instance.transform.position.y}, rosaries {pd.geo}, health {pd.health}/{pd.CurrentMaxHealth}, silk {pd.silk}, STR {s.StrengthStat} DEX {s.DexterityStat} INT {s.IntelligenceStat} RES {s.ResilienceStat} WIS {s.WisdomStat} LCK {s.LuckStat} ART {s.ArtificeStat}");
