@@ -2,7 +2,7 @@
 // plug-in as the loader does, loads a scene, then runs commands typed on the console or read from
 // a script file (one per line), printing the plug-in's log:
 //   frames N | key Ctrl+H | click <button label> | bench on|off | hit <enemy> | scene <name>
-//   labels | status | quit
+//   scroll <pixels> <label in the view> | labels | status | quit
 using System;
 using System.IO;
 using System.Linq;
@@ -61,6 +61,12 @@ static class Program
                 if (control == null) { Console.WriteLine($"no button '{arg}'"); break; }
                 Input.ClickAt(control.ScreenRect.center);
                 EngineLoop.Frame(); EngineLoop.Frame(); break;
+            case "scroll":
+                var pa = arg.Split(' ', 2);
+                var inView = GUI.Drawn.FirstOrDefault(c => pa.Length > 1 && c.Text.Trim().StartsWith(pa[1]));
+                if (inView == null || !float.TryParse(pa[0], out float dy)) { Console.WriteLine($"no control '{arg}'"); break; }
+                Input.WheelAt(inView.ScreenRect.center, dy);
+                EngineLoop.Frame(); EngineLoop.Frame(); break;
             case "bench":
                 PlayerData.instance.atBench = arg != "off";
                 EngineLoop.Frame(); EngineLoop.Frame(); break;
@@ -68,8 +74,10 @@ static class Program
                 var enemy = UnityEngine.Object.FindObjectsByType<HealthManager>(FindObjectsSortMode.None).FirstOrDefault(h => h.name == arg);
                 if (enemy == null) { Console.WriteLine($"no enemy '{arg}'"); break; }
                 int before = enemy.hp;
+                var had = UnityEngine.Object.FindObjectsByType<GameObject>(FindObjectsSortMode.None);
                 (HeroController.instance.GetComponent<DamageEnemies>() ?? HeroController.instance.gameObject.AddComponent<DamageEnemies>()).DoDamage(enemy.gameObject);
                 Console.WriteLine($"{arg}: hp {before} -> {enemy.hp}{(enemy.isDead ? " (dead)" : "")}, rosaries {PlayerData.instance.geo}");
+                foreach (var go in UnityEngine.Object.FindObjectsByType<GameObject>(FindObjectsSortMode.None).Except(had)) Console.WriteLine($"  spawned {go.name}");
                 break;
             case "scene": SceneManager.LoadScene(arg); EngineLoop.Frame(); break;
             case "labels": foreach (var c in GUI.Drawn) Console.WriteLine($"  [{c.Kind}] {c.Text}"); break;

@@ -48,6 +48,10 @@ namespace UnityEngine
 
         public static void Press(params KeyCode[] keys) { foreach (var k in keys) _queued.Add(k); }
         public static void ClickAt(Vector2 guiPosition) => _queuedClick = guiPosition;
+        /// <summary>Turns the mouse wheel by dy pixels over a point, for the next frame.</summary>
+        public static void WheelAt(Vector2 guiPosition, float dy) { GuiMouse = guiPosition; _queuedWheel = dy; }
+        private static float _queuedWheel;
+        internal static float Wheel;
 
         public static bool GetKey(KeyCode k) => _held.Contains(k);
         public static bool GetKeyDown(KeyCode k) => _down.Contains(k);
@@ -63,6 +67,7 @@ namespace UnityEngine
             foreach (var k in _queued) { _down.Add(k); _held.Add(k); }
             _queued.Clear();
             if (_queuedClick is Vector2 p) { GuiMouse = p; _mouseDown = true; _queuedClick = null; }
+            Wheel = _queuedWheel; _queuedWheel = 0;
         }
         internal static void ConsumeClick() => _mouseDown = false;
         internal static void EndFrame() { _down.Clear(); _held.Clear(); _mouseDown = false; }

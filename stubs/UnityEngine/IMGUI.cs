@@ -117,7 +117,7 @@ namespace UnityEngine
 
         internal static void EndFrame() => Drawn = _drawing;
 
-        private static Vector2 ClipOrigin => _frames.First(f => f.Clip).Origin;
+        internal static Vector2 ClipOrigin => _frames.First(f => f.Clip).Origin;
 
         /// <summary>Places a control of the given size (NaN: let the layout choose) in the current group.</summary>
         internal static Rect Place(float width, float height, string text)
@@ -261,6 +261,7 @@ namespace UnityEngine
             var (w, h) = GUI.Size(options, null);
             if (float.IsNaN(h)) h = 300f;
             Rect r = GUI.Place(w, h, null);
+            if (Input.Wheel != 0 && new Rect(r.x + GUI.ClipOrigin.x, r.y + GUI.ClipOrigin.y, r.width, r.height).Contains(Input.GuiMouse)) { scrollPosition.y += Input.Wheel; Input.Wheel = 0; }
             if (scrollPosition.y < 0) scrollPosition.y = 0;
             if (scrollPosition.x < 0) scrollPosition.x = 0;
             GUI.PushClip(r, scrollPosition);
