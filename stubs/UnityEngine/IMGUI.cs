@@ -117,7 +117,7 @@ namespace UnityEngine
 
         internal static void EndFrame() => Drawn = _drawing;
 
-        internal static Vector2 ClipOrigin => _frames.First(f => f.Clip).Origin;
+        private static Vector2 ClipOrigin => _frames.First(f => f.Clip).Origin;
 
         /// <summary>Places a control of the given size (NaN: let the layout choose) in the current group.</summary>
         internal static Rect Place(float width, float height, string text)
@@ -143,10 +143,13 @@ namespace UnityEngine
             return (w, h);
         }
 
+        /// <summary>A clip-relative rect in screen coordinates.</summary>
+        internal static Rect ToScreen(Rect local) => new Rect(local.x + ClipOrigin.x, local.y + ClipOrigin.y, local.width, local.height);
+
         /// <summary>Records a control at a clip-relative rect and tells whether the mouse clicked it.</summary>
         internal static bool Control(string kind, string text, Rect local)
         {
-            Rect screen = new Rect(local.x + ClipOrigin.x, local.y + ClipOrigin.y, local.width, local.height);
+            Rect screen = ToScreen(local);
             _drawing.Add(new DrawnControl(kind, text ?? "", screen, enabled));
             if (!enabled || Event.current.type != EventType.MouseDown || kind is "Label" or "Texture") return false;
             if (!screen.Contains(Input.GuiMouse)) return false;
@@ -261,7 +264,7 @@ namespace UnityEngine
             var (w, h) = GUI.Size(options, null);
             if (float.IsNaN(h)) h = 300f;
             Rect r = GUI.Place(w, h, null);
-            if (Input.Wheel != 0 && new Rect(r.x + GUI.ClipOrigin.x, r.y + GUI.ClipOrigin.y, r.width, r.height).Contains(Input.GuiMouse)) { scrollPosition.y += Input.Wheel; Input.Wheel = 0; }
+            if (Input.Wheel != 0 && GUI.ToScreen(r).Contains(Input.GuiMouse)) { scrollPosition.y += Input.Wheel; Input.Wheel = 0; }
             if (scrollPosition.y < 0) scrollPosition.y = 0;
             if (scrollPosition.x < 0) scrollPosition.x = 0;
             GUI.PushClip(r, scrollPosition);
