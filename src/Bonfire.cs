@@ -55,8 +55,8 @@ namespace BonfireSilksong
         //hotkeys
         ConfigEntry<KeyboardShortcut> _enemyHpBarHotkey;
         /// <summary>
-        /// Local copies of the two toggles, seeded from Status on the first gameplay frame and
-        /// written back to Status on each press.
+        /// Local copies of the two toggles, seeded from Status on the first gameplay frame; each
+        /// press flips the value Status holds now and writes it back.
         /// </summary>
         bool _enemyHPBarsEnabled;
         ConfigEntry<KeyboardShortcut> _damageOverlayHotkey;
@@ -400,14 +400,14 @@ namespace BonfireSilksong
             // Enable/Disable Enemy HP Bar Hotkey (Ctrl+H)
             if (_enemyHpBarHotkey.Value.IsDown())
             {
-                _enemyHPBarsEnabled = !_enemyHPBarsEnabled;
+                _enemyHPBarsEnabled = !Instance.Status.EnemyHealthBarsEnabled;
                 Instance.Status.EnemyHealthBarsEnabled = _enemyHPBarsEnabled;
             }
 
             // Enable/Disable Enemy Damage Overlay Hotkey (Ctrl+L)
             if (_damageOverlayHotkey.Value.IsDown())
             {
-                _damageOverlayEnabled = !_damageOverlayEnabled;
+                _damageOverlayEnabled = !Instance.Status.ShowDamageOverlay;
                 Instance.Status.ShowDamageOverlay = _damageOverlayEnabled;
             }
 

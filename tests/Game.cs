@@ -3,6 +3,7 @@ using System;
 using System.IO;
 using System.Linq;
 using BonfireSilksong;
+using BonfireSilksong.Leveling;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -24,9 +25,19 @@ public static class Game
         }
         PlayerData.instance = new PlayerData { geo = 2000, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true, hasPinBench = true, defeatedBellBeast = true };
         Bonfire.Instance.Status = new PlayerStatus();
+        Relics(deposited: false);
+        IntelligenceStat.DisableWeaverAura();
+        WisdomStat.BlockSummons = LevelingPatch.Taunted = false;
         SceneManager.LoadScene("Tut_01");
         EngineLoop.Frame();
         return _plugin;
+    }
+
+    /// <summary>Marks every relic of the world deposited or not.</summary>
+    public static void Relics(bool deposited)
+    {
+        foreach (var relic in Resources.FindObjectsOfTypeAll<CollectableRelic>()) relic.SavedData.IsDeposited = deposited;
+        LevelingSystem.Instance?.RefreshRelicsDeposited();
     }
 
     public static void Frames(int n = 2) { for (int i = 0; i < n; i++) EngineLoop.Frame(); }
@@ -51,9 +62,8 @@ public static class Game
     /// <summary>One needle strike of the hero on the enemy; returns the damage dealt.</summary>
     public static int Strike(HealthManager enemy)
     {
-        var hitbox = HeroController.instance.GetComponent<DamageEnemies>() ?? HeroController.instance.gameObject.AddComponent<DamageEnemies>();
         int before = enemy.hp;
-        hitbox.DoDamage(enemy.gameObject);
+        GameWorld.Hitbox().DoDamage(enemy.gameObject);
         return before - enemy.hp;
     }
 }

@@ -38,6 +38,10 @@ public class StartTests
         bars = Bonfire.Instance.Status.EnemyHealthBarsEnabled;
         Game.Press(KeyCode.H);
         Assert.Equal(bars, Bonfire.Instance.Status.EnemyHealthBarsEnabled);
+        // A change made in the settings window is what the next press flips.
+        Bonfire.Instance.Status.EnemyHealthBarsEnabled = !bars;
+        Game.Press(KeyCode.LeftControl, KeyCode.H);
+        Assert.Equal(bars, Bonfire.Instance.Status.EnemyHealthBarsEnabled);
     }
 }
 

@@ -24,6 +24,7 @@ namespace BonfireSilksong.Leveling
             if (needleTransform == null)
             {
                 Bonfire.Log.LogDebug("Could not find 'Needle Throw' object.");
+                return;
             }
 
             var needleGO = needleTransform.gameObject;

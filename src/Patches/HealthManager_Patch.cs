@@ -1,7 +1,8 @@
 /*
  * Harmony hooks on the enemies' HealthManager: when an enemy starts, its health is tracked by
  * EnemyHealth and its currency drops are rescaled by LevelingPatch.UpdateCurrencyDrops. Every hit
- * passes through LevelingPatch.ApplyHitBonuses before the game applies its damage.
+ * passes through LevelingPatch.ApplyHitBonuses before the game applies its damage, and every tick
+ * of damage over time through LevelingPatch.ApplyDotDamageBonuses.
  */
 using BonfireSilksong.Leveling;
 using HarmonyLib;
@@ -26,6 +27,15 @@ namespace BonfireSilksong.Patches
             private static void Prefix(HealthManager __instance, ref HitInstance hit)
             {
                 LevelingPatch.ApplyHitBonuses(__instance, ref hit);
+            }
+        }
+
+        [HarmonyPatch(typeof(HealthManager), nameof(HealthManager.TakeDamageOverTime))]
+        private class HealthManager_TakeDamageOverTime
+        {
+            private static void Prefix(ref HitInstance hit)
+            {
+                LevelingPatch.ApplyDotDamageBonuses(ref hit);
             }
         }
     }

@@ -1,8 +1,14 @@
 /*
- * Harmony hooks on HeroController: each frame the enemy health tables, silk regeneration, the
- * Needolin timer and the summons (Silk Nails, Cogfly Warriors, Weaver Aura) advance; a hit on the
- * hero first rolls a block and afterwards runs the reflect logic; a finished scene entry completes a
- * pending bench teleport.
+ * Harmony hooks on HeroController: each frame the flea brew is kept up, then the enemy health
+ * tables, silk regeneration, tool regeneration, the Needolin timer and the summons (Silk Nails,
+ * Cogfly Warriors, Weaver Aura) advance; a hit on the hero first rolls a block and afterwards runs
+ * the reflect logic; a finished scene entry completes a pending bench teleport. A slash takes the
+ * Dexterity attack speed, the needle charge times take the Strength cuts, and the hero's input is
+ * ignored while the fast travel screen shows. Starting the Needolin toggles the summons and its
+ * play time counts toward their block. A finished bind heals blue masks in the Reflect state, and
+ * the game's blue health update refreshes the mod's blue masks. Silk taken after a taunt, a harpoon
+ * dash, a Silkshot or by the wisp lantern can be refunded, and a refunded taunt starts the Weaver
+ * Aura. Tool throws pass the Artifice checks, refunds and copies and the Straight Pin refill.
  */
 using BonfireSilksong.Leveling;
 using BonfireSilksong.Teleport;
@@ -16,14 +22,166 @@ namespace BonfireSilksong.Patches
         [HarmonyPatch(typeof(HeroController), "Update")]
         private class HeroController_Update
         {
+            private static void Prefix(HeroController __instance)
+            {
+                StrengthStat.RefreshFleaBrewBuffDuration(__instance);
+            }
+
             private static void Postfix()
             {
                 EnemyHealth.UpdateHealthValues(Time.deltaTime);
                 GlobalStat.CheckSilkRegen(Time.deltaTime);
+                ArtificeStat.CheckToolRegen(Time.deltaTime);
                 LevelingPatch.CheckNeedolinState(Time.deltaTime);
                 WisdomStat.CheckSilkNails(Time.deltaTime);
                 WisdomStat.CheckCogflyWarriorState();
                 IntelligenceStat.CheckWeaverAura(Time.deltaTime);
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), "LookForInput")]
+        private class HeroController_LookForInput
+        {
+            private static bool Prefix()
+            {
+                return !TeleportPatch.BlockedInputInFastTravelScreen();
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.Attack))]
+        private class HeroController_Attack
+        {
+            private static void Postfix(HeroController __instance)
+            {
+                DexterityStat.UpdateNeedleAttackCooldown(__instance);
+                DexterityStat.UpdateNeedleAttackDuration(__instance);
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.NailChargeBeginTime), MethodType.Getter)]
+        private class HeroController_NailChargeBeginTime
+        {
+            private static void Postfix(ref float __result)
+            {
+                __result = StrengthStat.UpdateNeedleChargeBeginTime(__result);
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.NailChargeTime), MethodType.Getter)]
+        private class HeroController_NailChargeTime
+        {
+            private static void Postfix(ref float __result)
+            {
+                __result = StrengthStat.UpdateNeedleChargeTime(__result);
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.StartNeedolin))]
+        private class HeroController_StartNeedolin
+        {
+            private static void Postfix()
+            {
+                LevelingPatch.PlayingdNeedolin = true;
+                WisdomStat.ToggleSummonsActivity();
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.StopNeedolin))]
+        private class HeroController_StopNeedolin
+        {
+            private static void Postfix()
+            {
+                LevelingPatch.PlayingdNeedolin = false;
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.BindCompleted))]
+        private class HeroController_BindCompleted
+        {
+            /// <summary>
+            /// In the Reflect state the bind heals blue masks instead, and the game's heal is skipped.
+            /// </summary>
+            private static bool Prefix()
+            {
+                return !ResilienceStat.ReflectStateHealedBlueMasks();
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.UpdateBlueHealth))]
+        private class HeroController_UpdateBlueHealth
+        {
+            private static void Postfix()
+            {
+                BlueHealthUpdate.CustomUpdateBlueHealth();
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.TakeSilk), new System.Type[] { typeof(int), typeof(SilkSpool.SilkTakeSource) })]
+        private class HeroController_TakeSilk
+        {
+            /// <summary>
+            /// Returning false refunds the cost by skipping the game's TakeSilk. The aura's and the
+            /// burst's own drains are always paid. A taunt's cost refunded for Weaver's Light or the
+            /// void burst starts the aura's pulses, as a ring taunt when the hero taunts in the air.
+            /// The harpoon and Silkshot checks both run, so each one-shot flag clears on any other
+            /// silk loss.
+            /// </summary>
+            private static bool Prefix(HeroController __instance, int amount, SilkSpool.SilkTakeSource source)
+            {
+                if (IntelligenceStat.WeaverAuraTakeSilk) return true;
+
+                if (source == SilkSpool.SilkTakeSource.WISP_LANTERN)
+                    return !WisdomStat.CheckWispLanternCostRefund(source);
+
+                if (LevelingPatch.Taunted && LevelingPatch.CheckTauntCostRefund(amount))
+                {
+                    if (__instance.cState.onGround) IntelligenceStat.WeaverAuraTaunt = true;
+                    else IntelligenceStat.WeaverAuraRingTaunt = true;
+                    return false;
+                }
+
+                return !(DexterityStat.CheckHarpoonCostRefund(amount) | ArtificeStat.CheckSilkshotSilkCostRefund(amount));
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.HarpoonDash))]
+        private class HeroController_HarpoonDash
+        {
+            private static void Prefix()
+            {
+                DexterityStat.UsedHarpoon();
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.CanThrowTool))]
+        private class HeroController_CanThrowTool
+        {
+            /// <summary>
+            /// CanUseTool always runs, so a Silkshot use is flagged for its silk refund even when the
+            /// game's own check passes.
+            /// </summary>
+            private static void Postfix(ToolItem tool, ref bool __result)
+            {
+                __result |= ArtificeStat.CanUseTool(tool);
+            }
+        }
+
+        [HarmonyPatch(typeof(HeroController), nameof(HeroController.ThrowTool))]
+        private class HeroController_ThrowTool
+        {
+            /// <summary>
+            /// After a throw, a copy queues another throw of the same tool; the copy count is taken
+            /// first because it sets the charges that CheckToolChargeRefund pays back.
+            /// </summary>
+            private static void Postfix()
+            {
+                ToolItem tool = ArtificeStat.GetThrownToolItem();
+                if (tool == null) return;
+
+                if (ArtificeStat.GetToolCopyCount(tool) > 0)
+                    ArtificeStat.SetThrowFieldValues(tool, true, true);
+                ArtificeStat.CheckToolChargeRefund(tool);
+                LuckStat.CheckStraightPinRefund(tool);
             }
         }
 

@@ -49,6 +49,13 @@ public class HealthManager : MonoBehaviour
         hp -= Mathf.RoundToInt(hit.DamageDealt * hit.Multiplier);
         if (hp <= 0) Die();
     }
+    /// <summary>A tick of damage over time (burning, poison) on the enemy.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void TakeDamageOverTime(HitInstance hit)
+    {
+        hp -= hit.DamageDealt;
+        if (hp <= 0) Die();
+    }
     /// <summary>Drops are collected at once: small 1, medium 5, large 15 rosaries each.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]
     public void Die()
@@ -113,8 +120,9 @@ public class PlayerData
     }
 }
 
-public class HeroControllerState { public bool dead, isBinding, onGround = true; }
+public class HeroControllerState { public bool dead, isBinding, onGround = true, nailCharging, nailCharged, needolinPlaying; }
 public class HeroControllerConfig { }
+public enum AttackDirection { normal, upward, downward }
 
 public class HeroController : MonoBehaviour
 {
@@ -125,10 +133,44 @@ public class HeroController : MonoBehaviour
     public PlayMakerFSM proxyFSM;
     public GameObject luckyDiceShieldEffectPrefab, takeHitBlackHealthNullifyPrefab, takeHitDoubleBlackThreadEffectPrefab;
     public bool IsGravityApplied = true, IsInLifebloodState, IsUsingQuickening, paused;
-    private float attack_cooldown = 0.41f, attackDuration = 0.35f, quickeningTimeLeft, nailChargeTimer;
-    private bool willThrowTool, queuedAutoThrowTool;
+    public int toolThrows;
+    private float attack_cooldown, attackDuration, quickeningTimeLeft, nailChargeTimer;
+    private ToolItem willThrowTool;
+    private bool queuedAutoThrowTool;
     private void Awake() { instance = this; proxyFSM = gameObject.AddComponent<PlayMakerFSM>(); proxyFSM.FsmName = "ProxyFSM"; }
-    [MethodImpl(MethodImplOptions.NoInlining)] private void Update() { }
+    /// <summary>
+    /// Each frame the attack cooldown and the flea brew run down, a held attack charges the needle
+    /// (charging from NailChargeBeginTime, charged at NailChargeTime), a queued tool is thrown
+    /// again, and then the hero's input is read.
+    /// </summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void Update()
+    {
+        float dt = Time.deltaTime;
+        attack_cooldown = Math.Max(0f, attack_cooldown - dt);
+        if (IsUsingQuickening && (quickeningTimeLeft -= dt) <= 0f) IsUsingQuickening = false;
+        nailChargeTimer = GameManager.instance.inputHandler.inputActions.Attack.IsPressed ? nailChargeTimer + dt : 0f;
+        cState.nailCharging = nailChargeTimer >= NailChargeBeginTime;
+        cState.nailCharged = nailChargeTimer >= NailChargeTime;
+        if (queuedAutoThrowTool) { queuedAutoThrowTool = false; ThrowTool(willThrowTool); }
+        LookForInput();
+    }
+    /// <summary>Attack starts a slash once the cooldown is over; the Needolin plays while its button is held.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void LookForInput()
+    {
+        var actions = GameManager.instance.inputHandler.inputActions;
+        if (actions.Attack.WasPressed && attack_cooldown <= 0f) Attack(AttackDirection.normal);
+        if (actions.DreamNail.WasPressed && playerData.hasNeedolin) StartNeedolin();
+        else if (cState.needolinPlaying && !actions.DreamNail.IsPressed) StopNeedolin();
+    }
+    /// <summary>A slash lasts attackDuration; the next one waits for attack_cooldown.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void Attack(AttackDirection attackDir) { attack_cooldown = 0.41f; attackDuration = 0.35f; }
+    public float NailChargeTime { [MethodImpl(MethodImplOptions.NoInlining)] get { return 1.35f; } }
+    public float NailChargeBeginTime { [MethodImpl(MethodImplOptions.NoInlining)] get { return 0.5f; } }
+    [MethodImpl(MethodImplOptions.NoInlining)] public void StartNeedolin() => cState.needolinPlaying = true;
+    [MethodImpl(MethodImplOptions.NoInlining)] public void StopNeedolin() => cState.needolinPlaying = false;
     public bool IsPaused() => paused;
     public bool CanBind() => playerData.silk >= 9 && !cState.isBinding;
     public bool CanTakeDamage() => !cState.dead;
@@ -136,8 +178,30 @@ public class HeroController : MonoBehaviour
     public void TakeGeo(int amount) => playerData.geo = Math.Max(0, playerData.geo - amount);
     public void AddHealth(int amount) => playerData.health = Math.Min(playerData.CurrentMaxHealth, playerData.health + amount);
     public void AddSilk(int amount, bool heroEffect = true) => playerData.silk = Math.Min(playerData.CurrentSilkMax, playerData.silk + amount);
-    public void TakeSilk(int amount) => playerData.silk = Math.Max(0, playerData.silk - amount);
-    [MethodImpl(MethodImplOptions.NoInlining)] public void CharmUpdate() { }
+    public void TakeSilk(int amount) => TakeSilk(amount, SilkSpool.SilkTakeSource.Normal);
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void TakeSilk(int amount, SilkSpool.SilkTakeSource source) => playerData.silk = Math.Max(0, playerData.silk - amount);
+    /// <summary>A finished bind heals three masks.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)] public void BindCompleted() => AddHealth(3);
+    /// <summary>The Clawline's harpoon dash costs one silk.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)] public void HarpoonDash() => TakeSilk(1);
+    /// <summary>Equipped tools are read again; blue health follows them.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)] public void CharmUpdate() => UpdateBlueHealth();
+    /// <summary>Blue health comes from equipped tools, and none of the stand-in's give any.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)] public void UpdateBlueHealth() => playerData.healthBlue = 0;
+    /// <summary>A tool can be thrown while it has charges and the hero has the silk it costs.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public bool CanThrowTool(ToolItem tool) => tool.amount > 0 && playerData.silk >= tool.SilkCost;
+    /// <summary>Throws a tool that can be thrown: it uses one charge and its silk cost.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void ThrowTool(ToolItem tool)
+    {
+        willThrowTool = tool != null && CanThrowTool(tool) ? tool : null;
+        if (willThrowTool == null) return;
+        toolThrows++;
+        tool.amount = Math.Max(0, tool.amount - 1);
+        if (tool.SilkCost > 0) TakeSilk(tool.SilkCost);
+    }
     [MethodImpl(MethodImplOptions.NoInlining)] public void TakeDamage(GameObject go, GlobalEnums.HazardType hazardType, int damageAmount = 1)
     {
         if (CanTakeDamage()) playerData.TakeHealth(damageAmount);
@@ -163,12 +227,42 @@ public class ClockworkHatchling : MonoBehaviour
     public void ClearEffects() => gameObject.SetActive(false);
 }
 
+/// <summary>
+/// The Wispfire Lantern, active while its tool is equipped: after a start delay, and then after
+/// each cooldown, it spawns a wisp that takes one silk.
+/// </summary>
 public class HeroWispLantern : MonoBehaviour
 {
     private TeamCherry.SharedUtils.MinMaxFloat wispSpawnStartDelay = new() { Start = 1f, End = 2f }, wispSpawnCooldown = new() { Start = 3f, End = 5f };
+    private float spawnTimer;
+    public int wispsSpawned;
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void Start() => spawnTimer = UnityEngine.Random.Range(wispSpawnStartDelay.Start, wispSpawnStartDelay.End);
+    private void Update()
+    {
+        if ((spawnTimer -= Time.deltaTime) > 0f) return;
+        SpawnWisp();
+        spawnTimer = UnityEngine.Random.Range(wispSpawnCooldown.Start, wispSpawnCooldown.End);
+    }
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void SpawnWisp()
+    {
+        wispsSpawned++;
+        HeroController.instance.TakeSilk(1, SilkSpool.SilkTakeSource.WISP_LANTERN);
+    }
 }
 namespace TeamCherry.SharedUtils { public struct MinMaxFloat { public float Start, End; } }
-public class HeroNailImbuement : MonoBehaviour { public NailElements CurrentElement; private float imbuementTimeLeft; }
+/// <summary>The needle's element (Flintslate makes it Fire) wears off when its time runs out.</summary>
+public class HeroNailImbuement : MonoBehaviour
+{
+    public NailElements CurrentElement;
+    private float imbuementTimeLeft;
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void Update()
+    {
+        if (CurrentElement != NailElements.None && (imbuementTimeLeft -= Time.deltaTime) <= 0f) CurrentElement = NailElements.None;
+    }
+}
 
 public class NailAttackBase : MonoBehaviour
 {
@@ -194,7 +288,7 @@ public class ToolItem : ScriptableObjectLike
     public ToolItemType Type;
     public Data SavedData = new();
     public bool equipped, equippedHud, autoReplenished, reloadable = true;
-    public int amount, maxAmount = 10;
+    public int amount, maxAmount = 10, SilkCost;
     public bool IsEquipped { [MethodImpl(MethodImplOptions.NoInlining)] get { return equipped; } }
     public bool IsEquippedHud => equippedHud;
     public bool IsAutoReplenished() => autoReplenished;
@@ -232,7 +326,29 @@ public class CollectableItem : ScriptableObjectLike
 }
 public class CollectableRelic : ScriptableObjectLike { public class Data { public bool IsDeposited; } public Data SavedData = new(); }
 public class CollectableItemRelicType : ScriptableObjectLike { public List<CollectableRelic> Relics = new(); }
-public static class DeliveryQuestItem { public static int HitsTaken; public static void TakeHit(int amount) => HitsTaken += amount; }
+/// <summary>The item carried on a delivery quest: hits wear it down and its timer runs down each frame.</summary>
+public static class DeliveryQuestItem
+{
+    public static int HitsTaken;
+    public static float TimeLeft;
+    [MethodImpl(MethodImplOptions.NoInlining)] public static void TakeHit(int amount) => HitsTaken += amount;
+    [MethodImpl(MethodImplOptions.NoInlining)] public static void UpdateTimer(float dt) => TimeLeft = Math.Max(0f, TimeLeft - dt);
+}
+
+/// <summary>A HUD counter showing the rosaries or the shell shards.</summary>
+public class CurrencyCounter : MonoBehaviour
+{
+    public CurrencyType currencyType;
+    public int shown;
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    private void Update() => shown = currencyType == CurrencyType.Money ? PlayerData.instance.geo : PlayerData.instance.ShellShards;
+}
+
+/// <summary>Dropped rosaries and shards; while the magnet is on they fly to the hero.</summary>
+public static class CurrencyObjectBase
+{
+    public static bool IsMagnetActive { [MethodImpl(MethodImplOptions.NoInlining)] get { return ToolItemManager.IsToolEquipped("Rosary Magnet"); } }
+}
 
 public static class ObjectPool
 {
@@ -350,12 +466,14 @@ public class GameManager : MonoBehaviour
     public GlobalEnums.MapZone mapZone;
     private bool needFirstFadeIn;
     private void Awake() => instance = this;
+    private void Update() => DeliveryQuestItem.UpdateTimer(Time.deltaTime);
     public string GetSceneNameString() => SceneManager.GetActiveScene().name;
     public GlobalEnums.MapZone GetCurrentMapZoneEnum() => mapZone;
     public bool IsGameplayScene() => GetSceneNameString() is string s && s != "Menu_Title" && s != "Quit_To_Menu";
     public bool IsMemoryScene() => GetSceneNameString()?.StartsWith("Memory") ?? false;
     public void SaveGame(Action<bool> callback) { saves++; callback?.Invoke(true); }
     /// <summary>Respawns the hero at the temporary respawn scene and marker.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
     public void ReadyForRespawn(bool isFirstLevelForPlayer)
     {
         RespawningHero = true;
@@ -365,6 +483,33 @@ public class GameManager : MonoBehaviour
         hero_ctrl.cState.dead = false;
         RespawningHero = false;
         hero_ctrl.FinishedEnteringScene();
+    }
+    /// <summary>Leaves the scene through a gate: the next scene loads and the hero enters it.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void BeginSceneTransition(string sceneName)
+    {
+        GameState = GlobalEnums.GameState.EXITING_LEVEL;
+        SceneManager.LoadScene(sceneName);
+        GameState = GlobalEnums.GameState.PLAYING;
+        hero_ctrl.FinishedEnteringScene();
+    }
+    /// <summary>Quits to the title screen: the game is left while its save slot is still open, then the slot closes.</summary>
+    [MethodImpl(MethodImplOptions.NoInlining)]
+    public void ReturnToMainMenu()
+    {
+        GameState = GlobalEnums.GameState.MAIN_MENU;
+        SceneManager.LoadScene("Quit_To_Menu");
+        profileID = 0;
+        SceneManager.LoadScene("Menu_Title");
+    }
+    /// <summary>Opens a save slot from the title screen; the hero wakes at the slot's bench.</summary>
+    public void LoadGame(int slot)
+    {
+        profileID = slot;
+        GameState = GlobalEnums.GameState.PLAYING;
+        playerData.tempRespawnScene = playerData.respawnScene;
+        playerData.tempRespawnMarker = playerData.respawnMarkerName;
+        ReadyForRespawn(true);
     }
     /// <summary>Puts the hero at the marker named by tempRespawnMarker.</summary>
     [MethodImpl(MethodImplOptions.NoInlining)]

@@ -17,6 +17,11 @@ public class PlayMakerFSM : MonoBehaviour
     public string ActiveStateName => Fsm.ActiveState?.Name;
     public void SetState(string stateName) => Fsm.SetState(stateName);
     public void SendEvent(string eventName) => Fsm.Event(eventName);
+    /// <summary>Each frame the active state's actions run their OnUpdate.</summary>
+    private void Update()
+    {
+        foreach (var action in Fsm.ActiveState?.Actions ?? Array.Empty<FsmStateAction>()) { action.Fsm = Fsm; action.OnUpdate(); }
+    }
     public static PlayMakerFSM FindFsmOnGameObject(GameObject go, string fsmName) =>
         go?.GetComponents<PlayMakerFSM>().FirstOrDefault(f => f.FsmName == fsmName);
 }
@@ -47,7 +52,10 @@ namespace HutongGames.PlayMaker
         {
             ActiveState = GetState(name);
             if (ActiveState == null) return;
-            foreach (var action in ActiveState.Actions) { action.Fsm = this; action.OnEnter(); }
+            var entered = ActiveState;
+            foreach (var action in entered.Actions) { action.Fsm = this; action.Finished = false; action.OnEnter(); }
+            // A state whose actions have all finished moves on by its FINISHED transition.
+            if (ActiveState == entered && entered.Actions.Length > 0 && entered.Actions.All(a => a.Finished)) Event("FINISHED");
         }
         public void Event(string eventName)
         {
@@ -150,6 +158,13 @@ namespace HutongGames.PlayMaker.Actions
     }
 
     public class SpawnObjectFromGlobalPool : FsmStateAction { public FsmGameObject gameObject = new(); }
+
+    /// <summary>Takes silk from the hero when its state is entered.</summary>
+    public class TakeSilk : FsmStateAction
+    {
+        public FsmInt amount = new();
+        public override void OnEnter() { HeroController.instance.TakeSilk(amount.Value); Finish(); }
+    }
 }
 
 namespace HutongGames.PlayMaker

@@ -35,7 +35,8 @@ namespace UnityEngine
 
         internal virtual void DestroyNow() { Destroyed = true; All.Remove(this); }
         public static void Destroy(Object o) { if (!IsNull(o)) o.DestroyNow(); }
-        public static void Destroy(Object o, float t) => Destroy(o);
+        /// <summary>Destroys the object once t seconds of game time have passed.</summary>
+        public static void Destroy(Object o, float t) { if (t <= 0f) Destroy(o); else EngineLoop.Timed.Add((o, Time.time + t)); }
         public static void DontDestroyOnLoad(Object o)
         {
             if (o is GameObject go) go.scene = new UnityEngine.SceneManagement.Scene { name = "DontDestroyOnLoad" };
@@ -323,10 +324,12 @@ namespace UnityEngine
         internal static readonly List<MonoBehaviour> Behaviours = new();
         private static readonly Dictionary<Coroutine, (float scaled, float real)> Waits = new();
         private static readonly Dictionary<Coroutine, Func<bool>> Conditions = new();
+        internal static readonly List<(Object obj, float at)> Timed = new();
 
         public static void Frame(float dt = 1f / 60f)
         {
             Time.Advance(dt);
+            foreach (var t in Timed.Where(t => t.at <= Time.time).ToList()) { Timed.Remove(t); Object.Destroy(t.obj); }
             Input.BeginFrame();
             foreach (var mb in Behaviours.ToList()) mb.Tick("Update");
             foreach (var mb in Behaviours.ToList())
