@@ -161,7 +161,8 @@ public static class GameWorld
         if (own != null) return own.GetComponent<DamageEnemies>();
         var tool = ToolItemManager.GetToolByName(source);
         if (tool == null) return null;
-        var projectile = Persistent(source).GetComponent<DamageEnemies>() ?? Persistent(source).AddComponent<DamageEnemies>();
+        var holder = Persistent(source);
+        var projectile = holder.GetComponent<DamageEnemies>() ?? holder.AddComponent<DamageEnemies>();
         projectile.attackType = AttackTypes.Generic;
         projectile.damageDealt = 4;
         projectile.RepresentingTool = tool;

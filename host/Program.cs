@@ -54,6 +54,7 @@ static class Program
         string arg = parts.Length > 1 ? parts[1] : "";
         var words = arg.Split(' ', StringSplitOptions.RemoveEmptyEntries);
         int Number(int i, int fallback) => words.Length > i && int.TryParse(words[i], out int v) ? v : fallback;
+        HealthManager NamedEnemy() => UnityEngine.Object.FindObjectsByType<HealthManager>(FindObjectsSortMode.None).FirstOrDefault(h => h.name == words.FirstOrDefault());
         var had = UnityEngine.Object.FindObjectsByType<GameObject>(FindObjectsSortMode.None);
         var hero = HeroController.instance;
         var gm = GameManager.instance;
@@ -81,7 +82,7 @@ static class Program
                 pd.atBench = arg != "off";
                 Frames(2); break;
             case "hit":
-                var enemy = UnityEngine.Object.FindObjectsByType<HealthManager>(FindObjectsSortMode.None).FirstOrDefault(h => h.name == words.FirstOrDefault());
+                var enemy = NamedEnemy();
                 string source = string.Join(' ', words.Skip(1));
                 var hitbox = GameWorld.Hitbox(source);
                 if (enemy == null || hitbox == null) { Console.WriteLine($"no enemy or source in '{arg}'"); break; }
@@ -90,7 +91,7 @@ static class Program
                 Console.WriteLine($"{enemy.name}: hp {before} -> {enemy.hp}{(enemy.isDead ? " (dead)" : "")}, rosaries {pd.geo}, silk {pd.silk}, health {pd.health}");
                 break;
             case "dot":
-                var burning = UnityEngine.Object.FindObjectsByType<HealthManager>(FindObjectsSortMode.None).FirstOrDefault(h => h.name == words.FirstOrDefault());
+                var burning = NamedEnemy();
                 if (burning == null) { Console.WriteLine($"no enemy '{arg}'"); break; }
                 int hpBefore = burning.hp;
                 burning.TakeDamageOverTime(new HitInstance { DamageDealt = Number(1, 1), IsHeroDamage = true, Multiplier = 1f });

@@ -25,19 +25,13 @@ public static class Game
         }
         PlayerData.instance = new PlayerData { geo = 2000, silk = 5, respawnScene = "Tut_01", respawnMarkerName = "RestBench", HasAnyMap = true, hasPinBench = true, defeatedBellBeast = true };
         Bonfire.Instance.Status = new PlayerStatus();
-        Relics(deposited: false);
+        // No relic is deposited; the scene load below refreshes the plug-in's relic count.
+        foreach (var relic in Resources.FindObjectsOfTypeAll<CollectableRelic>()) relic.SavedData.IsDeposited = false;
         IntelligenceStat.DisableWeaverAura();
         WisdomStat.BlockSummons = LevelingPatch.Taunted = false;
         SceneManager.LoadScene("Tut_01");
         EngineLoop.Frame();
         return _plugin;
-    }
-
-    /// <summary>Marks every relic of the world deposited or not.</summary>
-    public static void Relics(bool deposited)
-    {
-        foreach (var relic in Resources.FindObjectsOfTypeAll<CollectableRelic>()) relic.SavedData.IsDeposited = deposited;
-        LevelingSystem.Instance?.RefreshRelicsDeposited();
     }
 
     public static void Frames(int n = 2) { for (int i = 0; i < n; i++) EngineLoop.Frame(); }
