@@ -104,6 +104,14 @@ public class StatEffectTests
         hero.ThrowTool(pin);
         Assert.Equal(4, PlayerData.instance.silk);
         Assert.Equal(pin.maxAmount, pin.amount);
+        // At 30 a Quick Sling throw counts its projectile as a copy; it queues no endless throws.
+        status.ArtificeStat = 30;
+        GlobalSettings.Gameplay.QuickSlingTool.equipped = true;
+        int throws = hero.toolThrows;
+        hero.ThrowTool(pin);
+        Game.Frames(20);
+        GlobalSettings.Gameplay.QuickSlingTool.equipped = false;
+        Assert.InRange(hero.toolThrows - throws, 1, 2);
     }
 
     [Fact]

@@ -169,17 +169,23 @@ namespace BonfireSilksong.Patches
         [HarmonyPatch(typeof(HeroController), nameof(HeroController.ThrowTool))]
         private class HeroController_ThrowTool
         {
+            private static bool _copyQueued;
+
             /// <summary>
-            /// After a throw, a copy queues another throw of the same tool; the copy count is taken
-            /// first because it sets the charges that CheckToolChargeRefund pays back.
+            /// After a throw, a rolled copy (not the Quick Sling projectile the count always holds)
+            /// queues another throw of the same tool, and that queued throw rolls for no copy of its
+            /// own; the copy count is taken first because it sets the charges that
+            /// CheckToolChargeRefund pays back.
             /// </summary>
             private static void Postfix()
             {
+                bool isCopy = _copyQueued;
+                _copyQueued = false;
                 ToolItem tool = ArtificeStat.GetThrownToolItem();
                 if (tool == null) return;
 
-                if (ArtificeStat.GetToolCopyCount(tool) > 0)
-                    ArtificeStat.SetThrowFieldValues(tool, true, true);
+                if (!isCopy && ArtificeStat.GetToolCopyCount(tool) > (GlobalSettings.Gameplay.QuickSlingTool.IsEquipped ? 1 : 0))
+                    ArtificeStat.SetThrowFieldValues(tool, true, _copyQueued = true);
                 ArtificeStat.CheckToolChargeRefund(tool);
                 LuckStat.CheckStraightPinRefund(tool);
             }
