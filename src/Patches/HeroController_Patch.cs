@@ -185,7 +185,10 @@ namespace BonfireSilksong.Patches
                 if (tool == null) return;
 
                 if (!isCopy && ArtificeStat.GetToolCopyCount(tool) > (GlobalSettings.Gameplay.QuickSlingTool.IsEquipped ? 1 : 0))
-                    ArtificeStat.SetThrowFieldValues(tool, true, _copyQueued = true);
+                {
+                    ArtificeStat.SetThrowFieldValues(tool, true, true);
+                    _copyQueued = true;
+                }
                 ArtificeStat.CheckToolChargeRefund(tool);
                 LuckStat.CheckStraightPinRefund(tool);
             }
