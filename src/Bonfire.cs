@@ -310,7 +310,7 @@ namespace BonfireSilksong
             SaveSettings();
             Init();
             SettingsPatch.RegisterCrestChapelScenes(GameManager.instance?.GetSceneNameString()); //fail-safe
-            LevelingSystem.Instance.RefreshRelicsDeposited();
+            LevelingSystem.Instance?.RefreshRelicsDeposited();
             LevelingSystem.MilestoneBonus = ResilienceStat.GetGlassCannonMilestoneBonus(Status.ResilienceStat);
             
             WisdomStat.UpdateCogflyWarriorSpawnLimit();

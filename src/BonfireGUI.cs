@@ -225,12 +225,12 @@ namespace BonfireSilksong
                 return;
 
             HeroActions actions = GameManager.instance?.inputHandler?.inputActions;
+            if (actions == null) return;
 
             // With fast travel open, map, inventory, cancel or cast closes it, and the dream-nail
             // button starts the teleport coroutine on the plugin object.
             if (TeleportGUI.FastTravelDisplay)
             {
-                if (actions == null) return;
                 if (actions.OpenInventoryMap.WasPressed ||
                     actions.QuickMap.WasPressed ||
                     actions.OpenInventory.WasPressed ||

@@ -24,6 +24,26 @@ public class StartTests
         Assert.Equal("Settings", Localization.Loc.Get("settings.title"));
         Assert.NotNull(Harmony.GetPatchInfo(AccessTools.Method(typeof(PlayerData), nameof(PlayerData.TakeHealth))));
         Assert.True(EnemyHealth.EnemyMaxHp.ContainsKey(Game.Enemy("Mossgrub")));
+        // Without input actions a frame passes; a scene load before player data exists adds nothing.
+        var input = GameManager.instance.inputHandler;
+        var actions = input.inputActions;
+        var leveling = Traverse.Create(typeof(LevelingSystem)).Field("_instance");
+        var system = leveling.GetValue();
+        try
+        {
+            input.inputActions = null;
+            Traverse.Create(BonfireGUI.Instance).Method("Update").GetValue();
+            input.inputActions = actions;
+            leveling.SetValue(null);
+            PlayerData.instance = null;
+            SceneManager.LoadScene("Tut_03");
+            Assert.Null(LevelingSystem.Instance);
+        }
+        finally
+        {
+            input.inputActions = actions;
+            leveling.SetValue(system);
+        }
     }
 
     [Fact]

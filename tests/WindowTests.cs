@@ -52,6 +52,17 @@ public class FastTravelTests
         Assert.Equal("Tut_03", SceneManager.GetActiveScene().name);
         Assert.Equal(5f, HeroController.instance.transform.position.x);
         Assert.Equal("RestBench", PlayerData.instance.respawnMarkerName);
+        // A prefix match takes its scene and marker from the same entry.
+        var map = SceneTeleportMap.Map;
+        var exact = map["Tut_03"];
+        map["Tut_03"] = new SceneTeleportMap.SceneInfo { TransitionGates = { "right1" }, RespawnPoints = { "Bench Spot" } };
+        map["Tut_03_Upper"] = new SceneTeleportMap.SceneInfo { RespawnPoints = { "Upper Bench" } };
+        var pin = Resources.FindObjectsOfTypeAll<MapPin>().First(p => p.transform.parent.name == "Tut_03");
+        bool prepared = BonfireSilksong.Teleport.BenchTeleport.PrepareTeleportLocation(pin);
+        map["Tut_03"] = exact;
+        map.Remove("Tut_03_Upper");
+        Assert.True(prepared);
+        Assert.Equal(("Tut_03", "Bench Spot"), (PlayerData.instance.tempRespawnScene, PlayerData.instance.tempRespawnMarker));
     }
 
     [Fact]
@@ -152,6 +163,12 @@ public class OverlayTests
         hero.TakeDamage(Game.Enemy("Mossgrub").gameObject, GlobalEnums.HazardType.ENEMY);
         var circle = hero.GetComponentsInChildren<LineRenderer>().Single(l => l.enabled);
         Assert.Equal(128, circle.positionCount);
+        // Redrawing the disc frees the mesh it replaces.
+        var disc = circle.GetComponentInChildren<MeshFilter>();
+        var mesh = disc.mesh;
+        RangeIndicator.Display("reflect", 3f);
+        Assert.True(mesh == null);
+        Assert.True(disc.mesh != null);
         SceneManager.LoadScene("Tut_03");
         Game.Frames(1);
         Assert.False(circle.enabled);

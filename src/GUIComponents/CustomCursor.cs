@@ -176,7 +176,7 @@ namespace BonfireSilksong.GUIComponents
         }
         /// <summary>
         /// Same as BeginScrollView, but it uses a fixed vertical correction of 104 instead of
-        /// measuring a label. At scroll y 50 the added offset is (scroll x, 54). It must still be
+        /// measuring a label. At scroll y 50 the added offset is (-scroll x, 54). It must still be
         /// closed with EndScrollView.
         /// </summary>
         public static Vector2 BeginScrollViewTeleportMenu(Vector2 scrollPos, params GUILayoutOption[] options)
@@ -186,7 +186,7 @@ namespace BonfireSilksong.GUIComponents
             if (device.LeftTrigger.IsPressed) scrollPos.y -= CursorSpeed * Time.unscaledDeltaTime;
             if (device.RightTrigger.IsPressed) scrollPos.y += CursorSpeed * Time.unscaledDeltaTime;
             Vector2 scrollController = GUILayout.BeginScrollView(scrollPos, options);
-            Vector2 scrollViewLogicOffset = new(scrollPos.x, listCorrection-scrollPos.y);
+            Vector2 scrollViewLogicOffset = new(-scrollPos.x, listCorrection-scrollPos.y);
             _offsetStack.Push(_currentOffset);
             _currentOffset += scrollViewLogicOffset;
             return scrollController;

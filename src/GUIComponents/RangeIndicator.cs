@@ -245,6 +245,7 @@ namespace BonfireSilksong.GUIComponents
             };
 
             mesh.RecalculateBounds(); // it doesn't update the shape so need to recalculate manually
+            Object.Destroy(_rangeDiscMesh.sharedMesh);
             _rangeDiscMesh.mesh = mesh;
         }
 

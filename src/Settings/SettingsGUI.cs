@@ -1114,6 +1114,8 @@ namespace BonfireSilksong.Settings
                 BenchMenuStyle = curStatus.BenchMenuStyle,
                 DebugTeleport = curStatus.DebugTeleport,
                 DebugLogs = curStatus.DebugLogs,
+                DisplayPlayerCritEffect = curStatus.DisplayPlayerCritEffect,
+                DisplayEnemyCritEffect = curStatus.DisplayEnemyCritEffect,
                 AdjustButtonStep = curStatus.AdjustButtonStep,
                 CustomCursorSpeed = curStatus.CustomCursorSpeed,
                 DisplayGameCursorWithGamepad = curStatus.DisplayGameCursorWithGamepad,

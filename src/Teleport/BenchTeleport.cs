@@ -74,9 +74,9 @@ namespace BonfireSilksong.Teleport {
 
             // As a fallback, any key that is a prefix of the target, or that starts with the
             // target, counts as a match, and that includes the target's own key. Later matches
-            // overwrite earlier ones. The scene is replaced only when the entry has a directional
-            // gate, but the marker is replaced on every match, and becomes null if the entry has
-            // no point containing Bench. For example, Dust_11_right matches the key Dust_11.
+            // overwrite earlier ones. Only an entry with a directional gate replaces them, and it
+            // replaces the scene and the marker together; the marker becomes null if that entry
+            // has no point containing Bench. For example, Dust_11_right matches the key Dust_11.
             if (string.IsNullOrEmpty(destinationScene)){
                 foreach (var kvp in teleportMap){
                     bool prefixMatch = targetScene.StartsWith(kvp.Key) || kvp.Key.StartsWith(targetScene);
@@ -87,9 +87,8 @@ namespace BonfireSilksong.Teleport {
                             t.StartsWith("top") || t.StartsWith("bot")))
                         {
                             destinationScene = kvp.Key;
+                            destinationMarker = kvp.Value.RespawnPoints.FirstOrDefault(p => p.Contains("Bench"));
                         }
-
-                        destinationMarker = kvp.Value.RespawnPoints.FirstOrDefault(p => p.Contains("Bench"));
                     }
                 }
             }

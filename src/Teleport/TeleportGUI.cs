@@ -692,15 +692,15 @@ public class TeleportGUI
     }
 
     /// <summary>
-    /// Draws one area's unlocked special places after its benches, named by the current style and
-    /// marked with a star. Selecting one clears the bench pin and, unlike a bench, doesn't move the
-    /// map; the passed colours restore the area styling after each button.
+    /// Draws one area's unlocked special places that pass AbyssChecks after its benches, named by
+    /// the current style and marked with a star. Selecting one clears the bench pin and, unlike a
+    /// bench, doesn't move the map; the passed colours restore the area styling after each button.
     /// </summary>
     private void DrawSpecialLocationsForArea(string areaName, Color background, Color text)
     {
         foreach (var loc in TeleportData.SpecialLocations)
         {
-            if (loc.AreaName != areaName || !loc.IsUnlocked())
+            if (loc.AreaName != areaName || !loc.IsUnlocked() || !AbyssChecks(loc.Scene))
                 continue;
 
             var displayName = _isCustomNameStyle ? loc.CustomName : loc.DefaultName;

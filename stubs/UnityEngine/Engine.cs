@@ -131,7 +131,7 @@ namespace UnityEngine
         public void RecalculateBounds() { }
     }
 
-    public class MeshFilter : Component { public Mesh mesh; }
+    public class MeshFilter : Component { public Mesh mesh; public Mesh sharedMesh => mesh; }
 
     public class LineRenderer : Renderer
     {

@@ -211,13 +211,13 @@ namespace BonfireSilksong.Leveling.UI
                 {
                     if (ResilienceStat.IsInBlueState(BlueState.REFLECT))
                     {
-                        reflectDmgStr += $" (Plasmified: {ResilienceStat.ReflectDamage(status.ResilienceStat, true, true)})";
+                        reflectDmgStr += $" (Plasmified: {ResilienceStat.ReflectDamage(totalRes, true, true)})";
                         reflectAreaStr += $" (Plasmified: {ResilienceStat.ReflectArea(true, true)})";
                     }
                     else if (ResilienceStat.IsInBlueState(BlueState.GLASSCANNON))
                     {
                         glassCannonMask += $" (Plasmified: {(ResilienceStat.GlassCannonDamageMaskBonus(true, true) * 100f).ToString("F0")}%)";
-                        glassCannonMilestone += $" (Plasmified: {ResilienceStat.GetGlassCannonMilestoneBonus(status.ResilienceStat, true, true).ToString("F0")})";
+                        glassCannonMilestone += $" (Plasmified: {ResilienceStat.GetGlassCannonMilestoneBonus(totalRes, true, true).ToString("F0")})";
                     }
                 }
                 ReflectDamage = reflectDmgStr;
