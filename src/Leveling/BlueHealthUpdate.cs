@@ -119,7 +119,11 @@ namespace BonfireSilksong.Leveling
             GameManager.instance.QueuedBlueHealth = amount;
             EventRegister.SendEvent(EventRegisterEvents.AddQueuedBlueHealth, null);
 
-            if (BlueHpCheckCancelState()) yield break;
+            if (BlueHpCheckCancelState())
+            {
+                GameManager.instance.QueuedBlueHealth = 0;
+                yield break;
+            }
 
             yield return new WaitForSecondsRealtime(0.25f);
 

@@ -139,6 +139,17 @@ namespace BonfireSilksong.Leveling
         /// <param name="rosariesToLvlUp">Rosary cost</param>
         public void IncreaseStat(string stat, PlayerStatus s, int rosariesToLvlUp)
         {
+            // Check if relics are already cached
+            int relics = _cachedRelicsDeposited;
+
+            // -1 comes from a failed RelicsDeposited lookup, and the method stops before adding the
+            // point.
+            if (relics < 0)
+            {
+                Bonfire.Log.LogError("Failed to fetch relic data");
+                return;
+            }
+
             // Increase according to the selected stat
             if (stat == "Strength") StrengthIncrease++;
             else if (stat == "Dexterity") DexterityIncrease++;
@@ -152,17 +163,6 @@ namespace BonfireSilksong.Leveling
             // Meaning, the player has enough resources for another level up
             if (!CheckStatLevels())
                 return;
-
-            // Check if relics are already cached
-            int relics = _cachedRelicsDeposited;
-
-            // -1 comes from a failed RelicsDeposited lookup, and the method stops before booking a
-            // level.
-            if (relics < 0)
-            {
-                Bonfire.Log.LogError("Failed to fetch relic data");
-                return;
-            }
 
             // Determine if the next level is an extra level or not
             int availableRelicLevels = GetAvailableRelicLevels();
