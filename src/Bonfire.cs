@@ -418,9 +418,9 @@ namespace BonfireSilksong
         {
             // GUILogger is created by BonfireGUI.Awake, so debug hotkeys do nothing until that
             // component exists.
-            LoggingOverlay gUILogger = BonfireGUI.GUILogger;
+            LoggingOverlay guiLogger = BonfireGUI.GUILogger;
 
-            if (gUILogger == null)
+            if (guiLogger == null)
                 return;
 
             // Ctrl+F2 sets the respawn point to a fixed scene and bench marker, then reuses the
@@ -440,25 +440,25 @@ namespace BonfireSilksong
                 // frame, only Ctrl+F3 is handled, because of the else-if.
                 if (_debugShowLogs.IsDown())
                 {
-                    if (gUILogger.DisplayLogs)
+                    if (guiLogger.DisplayLogs)
                     {
-                        gUILogger.DisableLogsDisplay();
+                        guiLogger.DisableLogsDisplay();
 
                     }
                     else
                     {
-                        gUILogger.SetLogsDisplay();
+                        guiLogger.SetLogsDisplay();
                     }
                 }
                 else if (_debugShowExtendedLogs.IsDown())
                 {
-                    if (gUILogger.DisplayExtendedLogs)
+                    if (guiLogger.DisplayExtendedLogs)
                     {
-                        gUILogger.DisableLogsDisplay();
+                        guiLogger.DisableLogsDisplay();
                     }
                     else
                     {
-                        gUILogger.SetExtendedLogsDisplay();
+                        guiLogger.SetExtendedLogsDisplay();
                     }
                 }
             }
@@ -466,10 +466,10 @@ namespace BonfireSilksong
             {
                 // If debug logs get switched off while a log view is shown, the overlay is
                 // disposed and hidden.
-                if (gUILogger.DisplayLogs || gUILogger.DisplayExtendedLogs)
+                if (guiLogger.DisplayLogs || guiLogger.DisplayExtendedLogs)
                 {
-                    gUILogger.Dispose();
-                    gUILogger.DisableLogsDisplay();
+                    guiLogger.Dispose();
+                    guiLogger.DisableLogsDisplay();
                 }
             }
 

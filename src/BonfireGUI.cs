@@ -41,10 +41,10 @@ namespace BonfireSilksong
         #region GUI window scaling to properly center diplay
 
         //default widths for a 1080p monitor
-        private const float defaultScreenWitdth = 1920f;
+        private const float defaultScreenWidth = 1920f;
         private const float defaultScreenHeight = 1080f;
 
-        public static float Width { get => defaultScreenWitdth; }
+        public static float Width { get => defaultScreenWidth; }
         public static float Height { get => defaultScreenHeight; }
 
         //ex. 1920px / 1920px 
@@ -122,7 +122,7 @@ namespace BonfireSilksong
             // Taking the smaller ratio keeps the whole 1920x1080 layout on screen. For example,
             // 2560x1080 gives min(1.333, 1) = 1. The matrix is restored on every return path so
             // drawing after this method is unscaled.
-            float scale = Mathf.Min(Screen.width / defaultScreenWitdth, Screen.height / defaultScreenHeight);
+            float scale = Mathf.Min(Screen.width / defaultScreenWidth, Screen.height / defaultScreenHeight);
             GUI.matrix = Matrix4x4.Scale(new Vector3(scale, scale, 1));
 
             // Create fonts and custom styles if they don't exist yet

@@ -205,9 +205,9 @@ namespace BonfireSilksong.Leveling
         {
             // A refund needs a Silkshot use flagged by CanUseTool and a cost of 1. The flag clears
             // on every call, so one use gives at most one refund.
-            bool val = _isUsingSilkshot && cost == 1 && CheckArtificeMilestone(1);
+            bool refunded = _isUsingSilkshot && cost == 1 && CheckArtificeMilestone(1);
             _isUsingSilkshot = false;
-            return val;
+            return refunded;
         }
 
         /// <summary>

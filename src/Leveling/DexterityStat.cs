@@ -222,9 +222,9 @@ namespace BonfireSilksong.Leveling
         {
             // The flag clears on every check, so one Harpoon Dash gives at most one refund, and
             // only with a cost of 1 at milestone 3.
-            bool val = _usedHarpoon && cost == 1 && CheckDexterityMilestone(3);
+            bool refunded = _usedHarpoon && cost == 1 && CheckDexterityMilestone(3);
             _usedHarpoon = false;
-            return val;
+            return refunded;
         }
 
         #endregion

@@ -25,7 +25,7 @@ namespace BonfireSilksong.Leveling
         /// <summary>
         /// While false, CheckNeedolinState keeps the countdown reset.
         /// </summary>
-        public static bool PlayingdNeedolin = false;
+        public static bool PlayingNeedolin = false;
         /// <summary>
         /// Silk total read at the start of each CheckTauntCostRefund call, whether or not that call
         /// grants a refund.
@@ -195,7 +195,7 @@ namespace BonfireSilksong.Leveling
         public static void CheckNeedolinState(float dt)
         {
             // Handle timer
-            if (!LevelingPatch.PlayingdNeedolin)
+            if (!LevelingPatch.PlayingNeedolin)
             {
                 // Reset timer when Needolin is NOT playing
                 _needolinTimer = NeedolinCheckLimit;

@@ -56,19 +56,19 @@ namespace BonfireSilksong.Leveling
             var quaternion = Quaternion.identity;
 
             // Hornet's helper:
-            var nd1 = SpawnFromPool(prefab, spawnPos, quaternion, hero);
-            var nd2 = SpawnFromPool(prefab, spawnPos, quaternion, hero);
-            var nd3 = SpawnFromPool(prefab, spawnPos, quaternion, hero);
+            var topNail = SpawnFromPool(prefab, spawnPos, quaternion, hero);
+            var middleNail = SpawnFromPool(prefab, spawnPos, quaternion, hero);
+            var bottomNail = SpawnFromPool(prefab, spawnPos, quaternion, hero);
 
             // Add them to the pale nails list
-            _activeNails.Add(nd1);
-            _activeNails.Add(nd2);
-            _activeNails.Add(nd3);
+            _activeNails.Add(topNail);
+            _activeNails.Add(middleNail);
+            _activeNails.Add(bottomNail);
             
             // Trigger each nail’s own FSM:
-            TriggerEvent(nd1, "Control", "TOP1");
-            TriggerEvent(nd2, "Control", "MID1");
-            TriggerEvent(nd3, "Control", "BOT1");
+            TriggerEvent(topNail, "Control", "TOP1");
+            TriggerEvent(middleNail, "Control", "MID1");
+            TriggerEvent(bottomNail, "Control", "BOT1");
         }
         
         /// <summary>

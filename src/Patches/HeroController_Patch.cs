@@ -81,7 +81,7 @@ namespace BonfireSilksong.Patches
         {
             private static void Postfix()
             {
-                LevelingPatch.PlayingdNeedolin = true;
+                LevelingPatch.PlayingNeedolin = true;
                 WisdomStat.ToggleSummonsActivity();
             }
         }
@@ -91,7 +91,7 @@ namespace BonfireSilksong.Patches
         {
             private static void Postfix()
             {
-                LevelingPatch.PlayingdNeedolin = false;
+                LevelingPatch.PlayingNeedolin = false;
             }
         }
 

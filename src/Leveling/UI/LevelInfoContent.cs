@@ -50,8 +50,8 @@ public static class LevelInfoContent
 		{
 			// Computed on each read; the extended value is always double the base, so an area of 3
 			// gives 6.
-			float _reflectArea = ResilienceStat.ReflectArea(true, false);
-			return Loc.Get("levelinfo.resilience.milestone2", ("reflectarea", _reflectArea), ("extendedreflectarea", 2f * _reflectArea));
+			float reflectArea = ResilienceStat.ReflectArea(true, false);
+			return Loc.Get("levelinfo.resilience.milestone2", ("reflectarea", reflectArea), ("extendedreflectarea", 2f * reflectArea));
 		}
 	}
 	public static string ResilienceMilestone3 => Loc.Get("levelinfo.resilience.milestone3", ("bluestateplasmifiedcritbonus", 8));
