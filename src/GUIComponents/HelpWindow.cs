@@ -38,27 +38,26 @@ namespace BonfireSilksong.GUIComponents
             GUI.DrawTexture(new Rect(0, 0, BonfireGUI.Width, BonfireGUI.Height), Texture2D.whiteTexture);
             GUI.color = Color.white;
 
-            float helpWindowWidth = HelpWindowWidth, helpWindowHeight = HelpWindowHeight;
             // Centres the window. For a 1920x1080 GUI area, the window's top-left corner would be
             // (635, 190).
-            float helpWindowXPos = BonfireGUI.Width / 2 - helpWindowWidth / 2;
-            float helpWindowYPos = BonfireGUI.Height / 2 - helpWindowHeight / 2;
+            float helpWindowXPos = BonfireGUI.Width / 2 - HelpWindowWidth / 2;
+            float helpWindowYPos = BonfireGUI.Height / 2 - HelpWindowHeight / 2;
             // The grey rectangle is 4 px larger on every side and drawn first, so it shows as a
             // frame around the window.
-            Rect helpWindowOuterRect = new(helpWindowXPos - 4, helpWindowYPos - 4, helpWindowWidth + 8, helpWindowHeight + 8);
+            Rect helpWindowOuterRect = new(helpWindowXPos - 4, helpWindowYPos - 4, HelpWindowWidth + 8, HelpWindowHeight + 8);
             GUI.color = Color.gray;
             GUI.DrawTexture(helpWindowOuterRect, Texture2D.whiteTexture);
 
-            Rect helpWindowRect = new(helpWindowXPos, helpWindowYPos, helpWindowWidth, helpWindowHeight);
+            Rect helpWindowRect = new(helpWindowXPos, helpWindowYPos, HelpWindowWidth, HelpWindowHeight);
             GUI.color = new Color(0.2f, 0.2f, 0.2f);
             GUI.DrawTexture(helpWindowRect, Texture2D.whiteTexture);
             GUI.color = Color.white;
             // The 60 px footer strip lies along the bottom inside the window and is drawn over the
             // dark background.
             float footerHeight = 60;
-            float footerY = helpWindowYPos + helpWindowHeight - footerHeight;
+            float footerY = helpWindowYPos + HelpWindowHeight - footerHeight;
             GUI.color = new Color(0.3f, 0.3f, 0.3f);
-            Rect footerRect = new(helpWindowXPos, footerY, helpWindowWidth, footerHeight);
+            Rect footerRect = new(helpWindowXPos, footerY, HelpWindowWidth, footerHeight);
             GUI.DrawTexture(footerRect, Texture2D.whiteTexture);
             GUI.color = Color.white;
 

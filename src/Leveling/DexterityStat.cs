@@ -117,12 +117,12 @@ namespace BonfireSilksong.Leveling
             {
                 // Milestone 3 replaces the ×1.25 rather than stacking with it. Math.Round rounds
                 // halves to even, so 10 damage at ×1.25 gives 12.5, which becomes 12.
-                newDamage = (int)Math.Round((double)(newDamage * 1.50f));
+                newDamage = (int)Math.Round(newDamage * 1.50f);
                 Bonfire.Log.LogDebug("Applied x1.5 multiplier");
             }
             else if (CheckDexterityMilestone(1))
             {
-                newDamage = (int)Math.Round((double)(newDamage * 1.25f));
+                newDamage = (int)Math.Round(newDamage * 1.25f);
                 Bonfire.Log.LogDebug("Applied x1.25 multiplier");
             }
                 

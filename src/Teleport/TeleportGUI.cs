@@ -331,8 +331,8 @@ public class TeleportGUI
                     // becomes 0.6) and the text is pushed 90% toward white (0.2 becomes 0.2 + 0.9
                     // × 0.8 = 0.92).
                     listBackgroundColor = (Color)color * 1.5f;
-                    listListAreaButtonColor = (Color)color;
-                    listTextColor = Color.Lerp((Color)color, Color.white, 0.9f);
+                    listListAreaButtonColor = color;
+                    listTextColor = Color.Lerp(color, Color.white, 0.9f);
                 }
                 else
                 {

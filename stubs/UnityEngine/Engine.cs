@@ -241,9 +241,3 @@ namespace UnityEngine.SceneManagement
         }
     }
 }
-
-namespace UnityEngine.SocialPlatforms
-{
-    // src/ names this namespace with a using directive only; nothing in it is called.
-    public interface ILocalUser { }
-}

@@ -6,7 +6,6 @@
  * GetGlobalInfoContent maps a GlobalMilestone to its text with a switch.
  */
 using UnityEngine;
-using UnityEngine.SocialPlatforms;
 
 using BonfireSilksong.GUIComponents;
 using static BonfireSilksong.Leveling.UI.Components;
