@@ -53,7 +53,7 @@ namespace BonfireSilksong.Leveling.UI
 
         public static void InfoStatLabel(string text)
         {
-            GUILayout.Label(text, GUIStyles.LvlInfoLabelStyle, GUILayout.Width(572.5f), GUILayout.Height(40f));
+            GUILayout.Label(text, GUIStyles.LvlInfoLabelStyle, GUILayout.Width(Constants.BoxWidth), GUILayout.Height(40f));
         }
     }
 }

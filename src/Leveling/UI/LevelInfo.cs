@@ -10,6 +10,7 @@
  */
 using BonfireSilksong.GUIComponents;
 using UnityEngine;
+using static BonfireSilksong.Leveling.UI.Constants;
 
 namespace BonfireSilksong.Leveling.UI
 {
@@ -83,7 +84,7 @@ namespace BonfireSilksong.Leveling.UI
                 case 1:
                     // Replaces the 830-high Global box, so Strength starts at the same offset as
                     // in case 0.
-                    GUILayout.Label(GUIContent.none, GUILayout.Height(830f));
+                    GUILayout.Label(GUIContent.none, GUILayout.Height(GlobalTotalHeight));
                     DrawStrengthInfo();
                     DrawDexterityInfo();
                     DrawIntelligenceInfo();
@@ -116,7 +117,7 @@ namespace BonfireSilksong.Leveling.UI
                     DrawResilienceInfo();
                     DrawWisdomInfo();
                     // Stands in for the 880-high Luck section.
-                    GUILayout.Label(GUIContent.none, GUILayout.Height(880f));
+                    GUILayout.Label(GUIContent.none, GUILayout.Height(LuckTotalHeight));
                     break;
                 case 5:
                     // 2560 + 490 covers everything through Artifice. No trailing spacer is needed
@@ -143,7 +144,7 @@ namespace BonfireSilksong.Leveling.UI
             var status = Bonfire.Instance.Status;
             
             //Progress bars and stats
-            GUILayout.BeginVertical("box", GUILayout.Height(830));
+            GUILayout.BeginVertical("box", GUILayout.Height(GlobalTotalHeight));
             // Saved so the tinted arrow labels and the coloured unlock groups can each put the
             // tint back afterwards.
             Color origGUIColor = GUI.color;
@@ -172,13 +173,12 @@ namespace BonfireSilksong.Leveling.UI
             // Borrows the data style's text colour as a GUI.color tint. The tint multiplies over
             // the style each arrow label is drawn with, including the plain label style.
             Color changedDataFontColor = GUIStyles.LvlInfoGlobalLvlDataStyle.normal.textColor;
-            float vertWidth = 572.5f;
             // Fixed width of the left-hand labels, so the arrow parts of all rows start in the
             // same column.
             float firstColWidth = 320f;
                 
             //Progress & levels
-            GUILayout.BeginVertical("box", GUILayout.Height(340f), GUILayout.Width(vertWidth));
+            GUILayout.BeginVertical("box", GUILayout.Height(GlobalBoxHeight), GUILayout.Width(BoxWidth));
             GUILayout.BeginHorizontal();
             GUILayout.Label($"Current Level: {lvl}", GUIStyles.LvlInfoHeaderPrimaryStyle, GUILayout.Width(firstColWidth));
             // With no pending levels, lvl equals CurrentLvl and the arrow is left out.
@@ -243,7 +243,7 @@ namespace BonfireSilksong.Leveling.UI
             
             // Right-hand box in the same row, next to the fixed-width progress box, with the same
             // 340 height.
-            GUILayout.BeginVertical("box", GUILayout.Height(340f));
+            GUILayout.BeginVertical("box", GUILayout.Height(GlobalBoxHeight));
             
             GUILayout.Label("Bonus", GUIStyles.LvlInfoGlobalBonusStyle);
             Components.InfoStatLabel($"Enemy Currency Drop Count: {_d.RosaryBaseIncrease}");
@@ -275,7 +275,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndHorizontal();
 
             //Global milestones
-            GUILayout.BeginHorizontal("box", GUILayout.Height(490f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(GlobalMilestoneHeight));
             GUILayout.BeginVertical();
             GUILayout.Label("Unlocks", GUIStyles.LvlInfoGlobalUnlockStyle);
             
@@ -324,14 +324,14 @@ namespace BonfireSilksong.Leveling.UI
         {
             string stat = "Strength";
             
-            GUILayout.BeginVertical("box", GUILayout.Height(350f));
+            GUILayout.BeginVertical("box", GUILayout.Height(StrengthTotalHeight));
             
             GUILayout.Label("Strength", GUIStyles.LabelStyle);
 
             GUILayout.BeginHorizontal();
             
             //Primary effect
-            GUILayout.BeginVertical("box", GUILayout.Height(80f));
+            GUILayout.BeginVertical("box", GUILayout.Height(StrengthBoxHeight));
             
             GUILayout.Label("Primary", GUIStyles.LvlInfoHeaderPrimaryStyle);
             Components.InfoStatLabel($"Needle Damage: {_d.NeedleBaseDamage}");
@@ -340,7 +340,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndHorizontal();
             
             //Milestones
-            GUILayout.BeginHorizontal("box", GUILayout.Height(270f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(StrengthMilestoneHeight));
             GUILayout.BeginVertical();
             
             GUILayout.Label("Milestones", GUIStyles.LvlInfoHeaderMilestoneStyle);
@@ -353,7 +353,7 @@ namespace BonfireSilksong.Leveling.UI
             // shift when the ability unlocks.
             GUI.enabled = StrengthStat.NeedleStrikeAutoReleaseUnlocked;
             GUI.backgroundColor = _infoButtonColor;
-            if (CustomCursor.Button(_d.NeedleAutoChargeStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(480f), GUILayout.Height(40f)))
+            if (CustomCursor.Button(_d.NeedleAutoChargeStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(InfoButtonWidth), GUILayout.Height(InfoButtonHeight)))
             {
                 // Flips the shared Status flag directly; the button's caption comes from GameData
                 // rather than from this flag.
@@ -388,13 +388,13 @@ namespace BonfireSilksong.Leveling.UI
         {
             string stat = "Dexterity";
             
-            GUILayout.BeginVertical("box", GUILayout.Height(420f));
+            GUILayout.BeginVertical("box", GUILayout.Height(DexterityTotalHeight));
             GUILayout.Label("Dexterity", GUIStyles.LabelStyle);
 
             GUILayout.BeginHorizontal();
             
             //Primary effect
-            GUILayout.BeginVertical("box", GUILayout.Height(120f));
+            GUILayout.BeginVertical("box", GUILayout.Height(DexterityBoxHeight));
             
             GUILayout.Label("Primary", GUIStyles.LvlInfoHeaderPrimaryStyle);
             Components.InfoStatLabel($"Slash Speed Multiplier: {_d.AttackSpeed}");
@@ -404,7 +404,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndHorizontal();
             
             // 120 for the primary box plus 300 here makes up the 420 outer height.
-            GUILayout.BeginHorizontal("box", GUILayout.Height(300f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(DexterityMilestoneHeight));
             GUILayout.BeginVertical();
             
             GUILayout.Label("Milestones", GUIStyles.LvlInfoHeaderMilestoneStyle);
@@ -427,12 +427,12 @@ namespace BonfireSilksong.Leveling.UI
         {
             string stat = "Intelligence";
             
-            GUILayout.BeginVertical("box", GUILayout.Height(960f));
+            GUILayout.BeginVertical("box", GUILayout.Height(IntelligenceTotalHeight));
             GUILayout.Label("Intelligence", GUIStyles.LabelStyle);
 
             GUILayout.BeginHorizontal();
 
-            GUILayout.BeginVertical("box", GUILayout.Height(210f));
+            GUILayout.BeginVertical("box", GUILayout.Height(IntelligenceBoxHeight));
             
             GUILayout.Label("Primary", GUIStyles.LvlInfoHeaderPrimaryStyle);
             Components.InfoStatLabel($"Silk Skill Damage Bonus: {_d.SpellDamageBonus}");
@@ -440,7 +440,7 @@ namespace BonfireSilksong.Leveling.UI
             
             GUILayout.EndVertical();
             
-            GUILayout.BeginVertical("box", GUILayout.Height(210f));
+            GUILayout.BeginVertical("box", GUILayout.Height(IntelligenceBoxHeight));
             
             GUILayout.Label("Weaver's Light", GUIStyles.LvlInfoHeaderSecondaryStyle);
             Components.InfoStatLabel($"Damage: {_d.WeaverAuraDamage}");
@@ -452,7 +452,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndVertical();
             GUILayout.EndHorizontal();
             
-            GUILayout.BeginHorizontal("box", GUILayout.Height(750f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(IntelligenceMilestoneHeight));
             GUILayout.BeginVertical();
             
             GUILayout.Label("Milestones", GUIStyles.LvlInfoHeaderMilestoneStyle);
@@ -466,7 +466,7 @@ namespace BonfireSilksong.Leveling.UI
             // back when stored.
             WeaverAura curAuraState = (WeaverAura)Bonfire.Instance.Status.WeaverAuraMode;
             GUI.backgroundColor = _infoButtonColor;
-            if (CustomCursor.Button(_d.WeaverAuraStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(480f), GUILayout.Height(40f)))
+            if (CustomCursor.Button(_d.WeaverAuraStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(InfoButtonWidth), GUILayout.Height(InfoButtonHeight)))
             {
                 // Cycles from the mode read before the button was drawn; RotateWeaverAuraState
                 // decides whether BURST is part of the cycle.
@@ -484,7 +484,7 @@ namespace BonfireSilksong.Leveling.UI
             var bindStr = Bonfire.Instance.Status.WeakBindEnabled ? "ENABLED" : "DISABLED";
             
             GUI.backgroundColor = _infoButtonColor;
-            if (CustomCursor.Button($"Toggle Weak Bind: {bindStr}", GUIStyles.LvlInfoButtonStyle, GUILayout.Width(480f), GUILayout.Height(40f)))
+            if (CustomCursor.Button($"Toggle Weak Bind: {bindStr}", GUIStyles.LvlInfoButtonStyle, GUILayout.Width(InfoButtonWidth), GUILayout.Height(InfoButtonHeight)))
             {
                 Bonfire.Instance.Status.WeakBindEnabled = !Bonfire.Instance.Status.WeakBindEnabled;
             }
@@ -515,13 +515,13 @@ namespace BonfireSilksong.Leveling.UI
         {
             var stat = "Artifice";
             
-            GUILayout.BeginVertical("box", GUILayout.Height(490f));
+            GUILayout.BeginVertical("box", GUILayout.Height(ArtificeTotalHeight));
             GUILayout.Label("Artifice", GUIStyles.LabelStyle);
 
             GUILayout.BeginHorizontal();
             
             //Primary effect
-            GUILayout.BeginVertical("box", GUILayout.Height(120f));
+            GUILayout.BeginVertical("box", GUILayout.Height(ArtificeBoxHeight));
             
             GUILayout.Label("Primary", GUIStyles.LvlInfoHeaderPrimaryStyle);
             Components.InfoStatLabel($"Tool Damage Bonus: {_d.ToolDamageBonus}");
@@ -532,7 +532,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndVertical();
             GUILayout.EndHorizontal();
             
-            GUILayout.BeginHorizontal("box", GUILayout.Height(370f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(ArtificeMilestoneHeight));
             GUILayout.BeginVertical();
             
             GUILayout.Label("Milestones", GUIStyles.LvlInfoHeaderMilestoneStyle);
@@ -555,13 +555,13 @@ namespace BonfireSilksong.Leveling.UI
         {
             string stat = "Resilience";
             
-            GUILayout.BeginVertical("box", GUILayout.Height(1390f));
+            GUILayout.BeginVertical("box", GUILayout.Height(ResilienceTotalHeight));
             
             GUILayout.Label("Resilience", GUIStyles.LabelStyle);
 
             GUILayout.BeginHorizontal();
 
-            GUILayout.BeginVertical("box", GUILayout.Height(260f));
+            GUILayout.BeginVertical("box", GUILayout.Height(ResilienceBoxHeight));
             
             GUILayout.Label("Primary", GUIStyles.LvlInfoHeaderPrimaryStyle);
             // ExtraMasks is a string, so the cap check is a text comparison with "8". Any other
@@ -571,7 +571,7 @@ namespace BonfireSilksong.Leveling.UI
             
             GUILayout.EndVertical();
             
-            GUILayout.BeginVertical("box", GUILayout.Height(260f));
+            GUILayout.BeginVertical("box", GUILayout.Height(ResilienceBoxHeight));
             
             GUILayout.Label("Vengeful", GUIStyles.LvlInfoHeaderSecondaryStyle);
             Components.InfoStatLabel($"Reflect Damage: {_d.ReflectDamage}");
@@ -584,7 +584,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndVertical();
             GUILayout.EndHorizontal();
             
-            GUILayout.BeginHorizontal("box", GUILayout.Height(1130f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(ResilienceMilestoneHeight));
             GUILayout.BeginVertical();
             
             GUILayout.Label("Milestones", GUIStyles.LvlInfoHeaderMilestoneStyle);
@@ -598,7 +598,7 @@ namespace BonfireSilksong.Leveling.UI
 
             Color origBGColor = GUI.backgroundColor;
             GUI.backgroundColor = _infoButtonColor;
-            if (CustomCursor.Button(_d.BlueStateStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(480f), GUILayout.Height(40f)))
+            if (CustomCursor.Button(_d.BlueStateStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(InfoButtonWidth), GUILayout.Height(InfoButtonHeight)))
             {
                 // Clicks cycle REFLECT, GLASSCANNON and DISABLED through RotateBlueState, starting
                 // from the state read before the button was drawn.
@@ -628,13 +628,13 @@ namespace BonfireSilksong.Leveling.UI
         {
             string stat = "Wisdom";
             
-            GUILayout.BeginVertical("box", GUILayout.Height(1290f));
+            GUILayout.BeginVertical("box", GUILayout.Height(WisdomTotalHeight));
             
             GUILayout.Label("Wisdom", GUIStyles.LabelStyle);
 
             GUILayout.BeginHorizontal();
 
-            GUILayout.BeginVertical("box", GUILayout.Height(370f));
+            GUILayout.BeginVertical("box", GUILayout.Height(WisdomBoxHeight));
             
             GUILayout.Label("Primary", GUIStyles.LvlInfoHeaderPrimaryStyle);
             Components.InfoStatLabel($"Gain Silk After {_d.ExtraSilkOnHit} Hits");
@@ -644,7 +644,7 @@ namespace BonfireSilksong.Leveling.UI
 
             GUILayout.EndVertical();
 
-            GUILayout.BeginVertical("box", GUILayout.Height(370f));
+            GUILayout.BeginVertical("box", GUILayout.Height(WisdomBoxHeight));
             
             GUILayout.Label("Silk Nails", GUIStyles.LvlInfoHeaderSecondaryStyle);
             Components.InfoStatLabel($"Damage (single nail): {_d.SilkNailsDamage}");
@@ -661,7 +661,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndVertical();
             GUILayout.EndHorizontal();
             
-            GUILayout.BeginHorizontal("box", GUILayout.Height(920f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(WisdomMilestoneHeight));
             GUILayout.BeginVertical();
 
             // Saved so the yellow highlight applies only to the summons status line.
@@ -683,7 +683,7 @@ namespace BonfireSilksong.Leveling.UI
             
             //Button backdrop
             GUI.backgroundColor = _infoButtonColor;
-            if (CustomCursor.Button(_d.SilkNailsStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(480f), GUILayout.Height(40f)))
+            if (CustomCursor.Button(_d.SilkNailsStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(InfoButtonWidth), GUILayout.Height(InfoButtonHeight)))
             {
                 Bonfire.Instance.Status.SilkNailsEnabled = !Bonfire.Instance.Status.SilkNailsEnabled;
             }
@@ -697,7 +697,7 @@ namespace BonfireSilksong.Leveling.UI
             //Button backdrop
             GUI.backgroundColor = new Color(0f, 0.5f, 0.8f);
             // The same colour as _infoButtonColor, written out as a literal.
-            if (CustomCursor.Button(_d.CogflyWarriorStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(480f), GUILayout.Height(40f)))
+            if (CustomCursor.Button(_d.CogflyWarriorStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(InfoButtonWidth), GUILayout.Height(InfoButtonHeight)))
             {
                 Bonfire.Instance.Status.CogflyWarriorEnabled = !Bonfire.Instance.Status.CogflyWarriorEnabled;
             }
@@ -728,21 +728,21 @@ namespace BonfireSilksong.Leveling.UI
         {
             string stat = "Luck";
             
-            GUILayout.BeginVertical("box", GUILayout.Height(880f));
+            GUILayout.BeginVertical("box", GUILayout.Height(LuckTotalHeight));
             
             GUILayout.Label("Luck", GUIStyles.LabelStyle);
 
             GUILayout.BeginHorizontal();
             
             //Primary effect
-            GUILayout.BeginVertical("box", GUILayout.Height(300f));
+            GUILayout.BeginVertical("box", GUILayout.Height(LuckBoxHeight));
             
             GUILayout.Label("Primary", GUIStyles.LvlInfoHeaderPrimaryStyle);
             Components.InfoStatLabel($"Crit Chance: {_d.CritChance}");
             
             GUILayout.EndVertical();
             
-            GUILayout.BeginVertical("box", GUILayout.Height(300f));
+            GUILayout.BeginVertical("box", GUILayout.Height(LuckBoxHeight));
             
             // Each bonus comes from LuckStat.GetBonusCritChance and is shown with a percent sign.
             // Only the Resilience entry passes true as the second argument.
@@ -763,7 +763,7 @@ namespace BonfireSilksong.Leveling.UI
             GUILayout.EndVertical();
             GUILayout.EndHorizontal();
             
-            GUILayout.BeginHorizontal("box", GUILayout.Height(580f));
+            GUILayout.BeginHorizontal("box", GUILayout.Height(LuckMilestoneHeight));
             GUILayout.BeginVertical();
             
             GUILayout.Label("Milestones", GUIStyles.LvlInfoHeaderMilestoneStyle);
@@ -773,7 +773,7 @@ namespace BonfireSilksong.Leveling.UI
             
             Color origBGColor = GUI.backgroundColor;
             GUI.backgroundColor = _infoButtonColor;
-            if (CustomCursor.Button(_d.PinWielderStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(480f), GUILayout.Height(40f)))
+            if (CustomCursor.Button(_d.PinWielderStatus, GUIStyles.LvlInfoButtonStyle, GUILayout.Width(InfoButtonWidth), GUILayout.Height(InfoButtonHeight)))
             {
                 // Flips the Pinwielder flag in the shared Status.
                 Bonfire.Instance.Status.PinwielderEnabled = !Bonfire.Instance.Status.PinwielderEnabled;

@@ -10,6 +10,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using BonfireSilksong.GUIComponents;
+using static BonfireSilksong.Leveling.UI.Constants;
 
 
 namespace BonfireSilksong.Leveling.UI;
@@ -49,7 +50,7 @@ public class LevelingGUI
 
 	public void DrawLevelingUI()
 	{
-		CustomCursor.BeginArea(new Rect(20, 220, 560, 50));
+		CustomCursor.BeginArea(new Rect(LevelingAreaRectTopX, 220, LevelingAreaDefaultRectWidth, 50));
 		GUILayout.BeginHorizontal();
 
 		GUILayout.FlexibleSpace();
@@ -82,7 +83,7 @@ public class LevelingGUI
 	/// </summary>
 	public void DrawOtherUIBeginArea()
 	{
-		CustomCursor.BeginArea(new Rect(20, 780, 560, 200));
+		CustomCursor.BeginArea(new Rect(LevelingAreaRectTopX, 780, LevelingAreaDefaultRectWidth, 200));
 	}
 
 	private void DrawDefaultUI()
@@ -96,7 +97,7 @@ public class LevelingGUI
 		_data.UpdateGUIFields();
 
 		// Level up top
-		CustomCursor.BeginArea(new Rect(20, 275, 560, 350));
+		CustomCursor.BeginArea(new Rect(LevelingAreaRectTopX, LevelingAreaRectTopY, LevelingAreaDefaultRectWidth, LevelingAreaDefaultRectHeight));
 		GUILayout.Label("Leveling", GUIStyles.LevelHeaderStyle);
 		GUILayout.BeginHorizontal("box");
 
@@ -138,7 +139,7 @@ public class LevelingGUI
 		CustomCursor.EndArea();
 
 		// Super Level / Respec
-		CustomCursor.BeginArea(new Rect(20, 625, 560, 155));
+		CustomCursor.BeginArea(new Rect(LevelingAreaRectTopX, 625, LevelingAreaDefaultRectWidth, LevelingAreaTextAndButtonsHeight));
 
 		GUILayout.Label("Current Level: " + _data.CurrentLvl, GUIStyles.LabelStyle);
 		GUILayout.Label("Rosaries to Level Up: " + _data.RosariesToLvlUp, GUIStyles.LabelStyle);
@@ -146,13 +147,13 @@ public class LevelingGUI
 		GUI.backgroundColor = Color.green;
 		// The button call comes first in the &&, so the button is still drawn and laid out away
 		// from a bench; only the action is skipped.
-		if (CustomCursor.Button(_data.ApplyText, GUIStyles.ButtonStyle, GUILayout.Width(265), GUILayout.Height(40)) && PlayerData.instance.atBench)
+		if (CustomCursor.Button(_data.ApplyText, GUIStyles.ButtonStyle, GUILayout.Width(ApplyCancelButtonsWidth), GUILayout.Height(LevelingAreaButtonHeight)) && PlayerData.instance.atBench)
 		{
 			system.ApplyLevel();
 		}
 		GUILayout.FlexibleSpace();
 		GUI.backgroundColor = Color.white;
-		if (CustomCursor.Button("Cancel", GUIStyles.ButtonStyle, GUILayout.Width(265), GUILayout.Height(40)) && PlayerData.instance.atBench)
+		if (CustomCursor.Button("Cancel", GUIStyles.ButtonStyle, GUILayout.Width(ApplyCancelButtonsWidth), GUILayout.Height(LevelingAreaButtonHeight)) && PlayerData.instance.atBench)
 		{
 			system.ResetPendingLevelUp();
 		}
@@ -161,7 +162,7 @@ public class LevelingGUI
 		GUILayout.BeginHorizontal("box");
 		GUILayout.FlexibleSpace();
 		GUI.backgroundColor = Color.red;
-		if (CustomCursor.Button(_data.RespecText, GUIStyles.ButtonStyle, GUILayout.Width(560), GUILayout.Height(40)) && PlayerData.instance.atBench)
+		if (CustomCursor.Button(_data.RespecText, GUIStyles.ButtonStyle, GUILayout.Width(LevelingAreaDefaultRectWidth), GUILayout.Height(LevelingAreaButtonHeight)) && PlayerData.instance.atBench)
 		{
 			system.Respec(false);
 		}
@@ -185,7 +186,7 @@ public class LevelingGUI
 		_data.UpdateGUIFields();
 
 		// Level up top
-		CustomCursor.BeginArea(new Rect(20, 275, 560, 350));
+		CustomCursor.BeginArea(new Rect(LevelingAreaRectTopX, LevelingAreaRectTopY, LevelingAreaDefaultRectWidth, LevelingAreaDefaultRectHeight));
 		GUILayout.Label("Leveling", GUIStyles.LevelHeaderStyle);
 		GUILayout.BeginHorizontal("box");
 
@@ -249,19 +250,19 @@ public class LevelingGUI
 		CustomCursor.EndArea();
 
 		// Super Level / Respec
-		CustomCursor.BeginArea(new Rect(20, 625, 560, 150));
+		CustomCursor.BeginArea(new Rect(LevelingAreaRectTopX, 625, LevelingAreaDefaultRectWidth, 150));
 
 		GUILayout.Label("Current Level: " + _data.CurrentLvl, GUIStyles.LabelStyle);
 		GUILayout.Label("Rosaries to Level Up: " + _data.RosariesToLvlUp, GUIStyles.LabelStyle);
 		GUILayout.BeginHorizontal("box");
 		GUI.backgroundColor = Color.green;
-		if (CustomCursor.Button(_data.ApplyText, GUIStyles.ButtonStyle, GUILayout.Width(265), GUILayout.Height(40)) && PlayerData.instance.atBench)
+		if (CustomCursor.Button(_data.ApplyText, GUIStyles.ButtonStyle, GUILayout.Width(ApplyCancelButtonsWidth), GUILayout.Height(LevelingAreaButtonHeight)) && PlayerData.instance.atBench)
 		{
 			system.ApplyLevel();
 		}
 		GUILayout.FlexibleSpace();
 		GUI.backgroundColor = Color.white;
-		if (CustomCursor.Button("Cancel", GUIStyles.ButtonStyle, GUILayout.Width(265), GUILayout.Height(40)) && PlayerData.instance.atBench)
+		if (CustomCursor.Button("Cancel", GUIStyles.ButtonStyle, GUILayout.Width(ApplyCancelButtonsWidth), GUILayout.Height(LevelingAreaButtonHeight)) && PlayerData.instance.atBench)
 		{
 			system.ResetPendingLevelUp();
 		}
@@ -270,7 +271,7 @@ public class LevelingGUI
 		GUILayout.BeginHorizontal("box");
 		GUILayout.FlexibleSpace();
 		GUI.backgroundColor = Color.red;
-		if (CustomCursor.Button(_data.RespecText, GUIStyles.ButtonStyle, GUILayout.Width(560), GUILayout.Height(40)) && PlayerData.instance.atBench)
+		if (CustomCursor.Button(_data.RespecText, GUIStyles.ButtonStyle, GUILayout.Width(LevelingAreaDefaultRectWidth), GUILayout.Height(LevelingAreaButtonHeight)) && PlayerData.instance.atBench)
 		{
 			system.Respec(false);
 		}
@@ -292,10 +293,10 @@ public class LevelingGUI
 		GUI.color = new Color(0.8f, 0.7f, 0.3f, 0.9f);
 		GUI.DrawTexture(new Rect(646, 126, 1208, 893), Texture2D.whiteTexture);
 		GUI.color = new Color(0.2f, 0.2f, 0.2f, 0.9f);
-		GUI.DrawTexture(new Rect(650, 130, 1200, 885), Texture2D.whiteTexture);
+		GUI.DrawTexture(new Rect(InfoAreaRectTopX, InfoAreaRectTopY, InfoAreaRectWidth, InfoAreaRectHeight), Texture2D.whiteTexture);
 		GUI.color = Color.white;
 
-		CustomCursor.BeginArea(new Rect(650, 130, 1200, 885));
+		CustomCursor.BeginArea(new Rect(InfoAreaRectTopX, InfoAreaRectTopY, InfoAreaRectWidth, InfoAreaRectHeight));
 		GUI.color = Color.white;
 		GUI.backgroundColor = Color.white;
 
