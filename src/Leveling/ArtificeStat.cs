@@ -93,9 +93,9 @@ namespace BonfireSilksong.Leveling
         {
             // The interval falls from 60 s at 5 Artifice toward 2 s. The cast truncates, so 25
             // Artifice gives 2 + 58e^-1.2 ≈ 19.5, which becomes 19.
-            if (totalArt < 5)
+            if (totalArt < ToolRegenUnlockLevel)
                 return -1;
-            else return (int)(2.0 + 58.0 * Math.Exp(-0.06 * (totalArt - 5)));
+            else return (int)(2.0 + 58.0 * Math.Exp(-0.06 * (totalArt - ToolRegenUnlockLevel)));
         }
 
         /// <summary>
@@ -137,7 +137,7 @@ namespace BonfireSilksong.Leveling
         /// <param name="dt">Deltatime</param>
         public static void CheckToolRegen(float dt)
         {
-            if (Bonfire.Instance.Status.ArtificeStat < 5) return;
+            if (Bonfire.Instance.Status.ArtificeStat < ToolRegenUnlockLevel) return;
             // The timer counts down by the frame delta. When it runs out, one recharge happens and
             // the timer restarts at the current interval, so a changed Artifice value applies from
             // the next cycle.

@@ -491,10 +491,10 @@ namespace BonfireSilksong.Leveling
                             // rather than stacking with it; the flat bonus is added before the
                             // crit multiplier below.
                             if (LuckStat.CheckLuckMilestone(4))
-                                damage += 35;
+                                damage += LuckStat.ThreefoldPinMilestone4DamageBonus;
 
                             else if (LuckStat.CheckLuckMilestone(2))
-                                damage += 8;
+                                damage += LuckStat.ThreefoldPinMilestone3DamageBonus;
                         }
                         // As long as the player has silk, allow it to attempt the crit.
                         else if (tool.name == "Straight Pin")
@@ -669,7 +669,7 @@ namespace BonfireSilksong.Leveling
 
             // Global Service Medal bonus
             if (GlobalStat.CheckGlobalMilestone(GlobalMilestone.EXTRADOTDAMAGE))
-                hit.DamageDealt = 2 * initialDamage;
+                hit.DamageDealt = GlobalStat.DotDamageMultiplier * initialDamage;
 
             DamageOverlay.UpdateData(attackName, null, initialDamage, hit.DamageDealt);
 

@@ -292,7 +292,7 @@ namespace BonfireSilksong.Settings
                 float currHp = hm.hp;
 
                 // Skip enemies with extremely high HP
-                if (currHp >= 90000f)
+                if (currHp >= EnemyHealth.HpResetSentinel)
                     continue;
 
                 // Hide if full health
@@ -486,8 +486,8 @@ namespace BonfireSilksong.Settings
                 playerSettings.DebugLogs,
                 _loc.Get(
                     "settings.general.debuglogs.text",
-                    ("debuglogsmaxmessages", 30),
-                    ("debuglogsmaxmessagesextended", 2000)
+                    ("debuglogsmaxmessages", LoggingOverlay.MaxMessages),
+                    ("debuglogsmaxmessagesextended", LoggingOverlay.MaxMessagesExtended)
                 ),
                 GUIStyles.WordWrapToggleStyle,
                 GUILayout.Width(510)
@@ -520,8 +520,8 @@ namespace BonfireSilksong.Settings
             GUILayout.Label(
                 _loc.Get(
                     "settings.cursor.speed.text",
-                    ("cursorminspeed", 50),
-                    ("cursormaxspeed", 1000)
+                    ("cursorminspeed", CustomCursor.MinSpeed),
+                    ("cursormaxspeed", CustomCursor.MaxSpeed)
                 )
             );
 
@@ -535,7 +535,7 @@ namespace BonfireSilksong.Settings
             )
             {
                 playerSettings.CustomCursorSpeed = Mathf.Max(
-                    50,
+                    CustomCursor.MinSpeed,
                     playerSettings.CustomCursorSpeed - playerSettings.AdjustButtonStep
                 );
             }
@@ -558,7 +558,7 @@ namespace BonfireSilksong.Settings
             )
             {
                 playerSettings.CustomCursorSpeed = Mathf.Min(
-                    1000,
+                    CustomCursor.MaxSpeed,
                     playerSettings.CustomCursorSpeed + playerSettings.AdjustButtonStep
                 );
             }
@@ -577,9 +577,9 @@ namespace BonfireSilksong.Settings
         {
             PlayerStatus playerSettings = Bonfire.Instance.Status;
 
-            // Calculate values for matching typealongside the screen width/height
-            int matchDamageOverlayXWidth = (int)(BonfireGUI.Width - 250 - 5);
-            int matchDamageOverlayYHeight = (int)(BonfireGUI.Height - 70 - 5);
+            // Largest position that keeps the overlay and its frame inside the GUI area
+            int matchDamageOverlayXWidth = (int)(BonfireGUI.Width - DamageOverlay.Width - DamageOverlay.BoxOffset);
+            int matchDamageOverlayYHeight = (int)(BonfireGUI.Height - DamageOverlay.Height - DamageOverlay.BoxOffset);
 
             GUILayout.Space(SettingsOuterOffset);
             GUILayout.Label(
