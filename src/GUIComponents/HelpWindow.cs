@@ -95,7 +95,7 @@ namespace BonfireSilksong.GUIComponents
             GUILayout.BeginHorizontal();
             GUILayout.FlexibleSpace();
             // The title key contains a named value that Get fills in.
-            GUILayout.Label(l.Get("help.title", ("modversionnumber", (object)"1.0.3") ), BenchListAreaLabelStyle);
+            GUILayout.Label(l.Get("help.title", ("modversionnumber", Bonfire.ModVersion)), BenchListAreaLabelStyle);
             GUILayout.FlexibleSpace();
             GUILayout.EndHorizontal();
             GUI.color = oldColor;

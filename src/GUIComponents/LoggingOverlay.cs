@@ -108,7 +108,7 @@ namespace BonfireSilksong.GUIComponents
         {
             if (!Bonfire.Instance.Status.DebugLogs) return;
             // Filter if not from Bonfire
-            if (eventArgs.Source == null || eventArgs.Source.SourceName != "Bonfire-Silksong")
+            if (eventArgs.Source == null || eventArgs.Source.SourceName != Bonfire.ModName)
                 return;
 
             // Filter by severity. HasFlag checks catch combined-flag messages that exact equality would miss.

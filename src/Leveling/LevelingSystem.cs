@@ -265,9 +265,8 @@ namespace BonfireSilksong.Leveling
             CollectableItem grub = Resources.FindObjectsOfTypeAll<CollectableItem>().FirstOrDefault(i => i.name == "Silk Grub");
 
             // The price applies unless the RESPECFREE milestone is reached or ignoreCost is set.
-            // The single | evaluates both sides but gives the same result as ||. Without a grub
-            // holding enough items, the respec does nothing.
-            if (!(GlobalStat.CheckGlobalMilestone(GlobalMilestone.RESPECFREE) | ignoreCost))
+            // Without a grub holding enough items, the respec does nothing.
+            if (!(GlobalStat.CheckGlobalMilestone(GlobalMilestone.RESPECFREE) || ignoreCost))
             {
                 if (grub == null || grub.CollectedAmount < s.RespecCost)
                     return;

@@ -319,8 +319,8 @@ namespace BonfireSilksong.Leveling
         {
             if (instance == null) return;
             // Both private range values are read and logged, then overwritten.
-            var delay = ((TeamCherry.SharedUtils.MinMaxFloat)_wispSpawnStartDelay?.GetValue(instance));
-            var cooldown = ((TeamCherry.SharedUtils.MinMaxFloat)_wispSpawnCooldown?.GetValue(instance));
+            var delay = (TeamCherry.SharedUtils.MinMaxFloat)_wispSpawnStartDelay?.GetValue(instance);
+            var cooldown = (TeamCherry.SharedUtils.MinMaxFloat)_wispSpawnCooldown?.GetValue(instance);
             Bonfire.Log.LogDebug($"[WisdomStat] Wispfire Lantern stats: " +
                 $"Delay start: {delay.Start}, Delay End {delay.End}, " +
                 $"Cd start: {cooldown.Start}, Cd End: {cooldown.End}");
