@@ -21,7 +21,7 @@ namespace BonfireSilksong
 {
     /// <summary>
     /// Creating a class for gui element placement. 
-    /// Width and Height globals should always equal unity's "widith" and "height" of 1920x1080p screen. 
+    /// Width and Height globals should always equal unity's "width" and "height" of 1920x1080p screen. 
     /// </summary>
     public class BonfireGUI : MonoBehaviour
     {
@@ -38,7 +38,7 @@ namespace BonfireSilksong
         public static TeleportGUI Teleport;
         public static LoggingOverlay GUILogger;
 
-        #region GUI window scaling to properly center diplay
+        #region GUI window scaling to properly center display
 
         //default widths for a 1080p monitor
         private const float defaultScreenWidth = 1920f;

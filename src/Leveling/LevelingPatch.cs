@@ -64,7 +64,7 @@ namespace BonfireSilksong.Leveling
         /// <returns></returns>
         public static int CustomNeedleDamageGetter(DamageEnemies instance)
         {
-            // Cache original nail damge
+            // Cache original nail damage
             int damage = PlayerData.instance.nailDamage;
 
             // Extra safety check for non-needle damage
@@ -97,7 +97,7 @@ namespace BonfireSilksong.Leveling
         /// <returns></returns>
         public static int CustomNeedleDamageGetter(HitInstance hitInstance)
         {
-            // Cache original nail damge
+            // Cache original nail damage
             int damage = PlayerData.instance.nailDamage;
 
             // Extra safety check for non-needle damage
@@ -138,7 +138,7 @@ namespace BonfireSilksong.Leveling
                 // Blue masks granted by the current resilience level; the blue-state case below
                 // needs blue health of at least this many.
                 int extraBlueHealth = ResilienceStat.BlueMasks(Bonfire.Instance.Status.ResilienceStat);
-                // Exemption if regular Silk Charm is used correctly, or no blue health is equpped
+                // Exemption if regular Silk Charm is used correctly, or no blue health is equipped
                 // Plasmified version prevents intended use since gained Silk is lost
                 // Regular charm doesn't get deactivated only in blue health
                 if (((ResilienceStat.IsInAnyBlueStateAndPlasmified()) && localPlayerData.health == localPlayerData.CurrentMaxHealth) ||

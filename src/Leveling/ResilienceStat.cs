@@ -390,7 +390,7 @@ namespace BonfireSilksong.Leveling
             // Without resilience the amount passes unchanged and BlockNextHit is left as it is.
             if (Bonfire.Instance.Status.ResilienceStat <= 0) return amount;
 
-            if (BlockNextHit) // Prevent block obertaking and destroying alhpha hit rng mechanic so we can add the effect after the hit
+            if (BlockNextHit) // Prevent block overtaking and destroying alpha hit rng mechanic so we can add the effect after the hit
             {
                 BlockNextHit = false;
                 return 0;

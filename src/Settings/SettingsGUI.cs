@@ -587,7 +587,7 @@ namespace BonfireSilksong.Settings
                 GUIStyles.SettingsHeader2
             );
 
-            // User mustt allow enemyhealthbars.enabled first, before showing these other options
+            // User must allow enemyhealthbars.enabled first, before showing these other options
             GUILayout.BeginHorizontal(GUILayout.Width(520));
             playerSettings.EnemyHealthBarsEnabled = CustomCursor.Toggle(
                 playerSettings.EnemyHealthBarsEnabled,

@@ -262,7 +262,7 @@ public class TeleportGUI
     // The BenchListPanel view shows:
     // - A style button (custom or scene names, plain or colored list)
     // - Title of UI
-    // - Buttons that show the Town/Area of all the active bonfires (benchs)
+    // - Buttons that show the Town/Area of all the active bonfires (benches)
     // - Also shows all the unlocked special locations from:  TeleportData.SpecialLocations
     // - A close buttons to close the menu
     private void DrawBenchListPanel()
