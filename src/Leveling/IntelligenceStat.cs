@@ -135,7 +135,7 @@ namespace BonfireSilksong.Leveling
 
 
             // Half the stat, floored: 15 Intelligence adds 7, for 12 before any silk bonus.
-            dmg += (int)Math.Floor(totalInt * (double)0.5f);
+            dmg += (int)Math.Floor(totalInt * 0.5f);
 
             // In play the silk count is taken as current silk plus one; the GUI preview uses the
             // current silk as is.

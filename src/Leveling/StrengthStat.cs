@@ -49,7 +49,7 @@ namespace BonfireSilksong.Leveling
             // The damage factor grows with log2(points + 1) raised to 3.1. Example: 15 points give
             // log2(16) = 4 and 4^3.1 ≈ 73.5, so the factor is 1.588 and base 10 becomes 16. At 1
             // point the factor is 1.008 and 10 stays 10.
-            return (int)Math.Round((double)baseDamage * (1.0 + 0.008 * Math.Pow(Math.Log((double)totalStr + 1, 2), 3.1)));
+            return (int)Math.Round(baseDamage * (1.0 + 0.008 * Math.Pow(Math.Log(totalStr + 1, 2), 3.1)));
         }
 
         public static int ApplyNeedleDamageBonuses(int damage, string sourceName)
