@@ -45,8 +45,8 @@ public class Localization
         // applied to that. For example, "Level {n}" with ("n", 3) becomes "Level 3". A null value
         // inserts an empty string.
         string str = Get(key);
-        foreach ((string var, object val) in values)
-            str = str.Replace("{" + var + "}", (val?.ToString() ?? ""));
+        foreach ((string variable, object value) in values)
+            str = str.Replace("{" + variable + "}", value?.ToString() ?? "");
         return str;
     }
 
